@@ -1,6 +1,4 @@
 using System;
-using MovieMaker.Core.Entity;
-using MovieMaker.Core.Tools;
 using MovieMaker.DependencyInjection;
 using MovieMaker.LogFactory.ITF;
 using MovieMaker.Models.JsonModels;

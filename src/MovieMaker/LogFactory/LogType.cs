@@ -1,0 +1,12 @@
+namespace MovieMaker.LogFactory
+{
+    public enum LogType
+    {
+        Trace,
+        INFO,
+        Warning,
+        WARN,
+        Error,
+        ERROR,
+    }
+}

@@ -1,0 +1,6 @@
+namespace MovieMaker.Models
+{
+    public class MaterialModel
+    {
+    }
+}
