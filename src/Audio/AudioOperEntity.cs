@@ -1,7 +1,5 @@
 using System;
-using MovieMaker.Infrastructure.Enums;
 using MovieMaker.Models.Model.EnumType;
-using MovieMaker.Models.Interface.Base;
 using MovieMaker.Models;
 using MovieMaker.Models.JsonModels;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio.Cmd;
@@ -10,10 +8,7 @@ using MovieMaker.DependencyInjection;
 using System.Windows;
 using MovieMaker.Infrastructure.Helpers;
 using MovieMaker.Common.Utls;
-using MovieMaker.Core.Entity;
-using MovieMaker.ProjectService.ProfessionalTrack.Logic.Video.Cmd;
 using MovieMaker.Communication;
-using MovieMaker.Infrastructure.MovieClipStatus;
 namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
 {
     /// <summary>

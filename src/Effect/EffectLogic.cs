@@ -9,7 +9,6 @@ using MovieMaker.Infrastructure.Helpers;
 using MovieMaker.Models;
 using MovieMaker.Models.Ext;
 using MovieMaker.Models.JsonModels;
-using MovieMaker.Models.Model;
 using MovieMaker.Models.Model.EnumType;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Effect.Cmd;
 

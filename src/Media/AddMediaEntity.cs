@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Media;
 using MovieMaker.Models;
 using MovieMaker.Models.JsonModels;
 using MovieMaker.Models.Model.KeyFrameModel;

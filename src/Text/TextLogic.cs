@@ -1,10 +1,7 @@
-using MovieMaker.Bll;
 using MovieMaker.Common.Utls;
 using MovieMaker.Communication;
 using MovieMaker.DataBase.ProfessionalTrack.DbContext;
 using MovieMaker.DependencyInjection;
-using MovieMaker.Infrastructure;
-using MovieMaker.Infrastructure.Extensions;
 using MovieMaker.Infrastructure.Helpers;
 using MovieMaker.LogFactory;
 using MovieMaker.Models;
@@ -12,7 +9,6 @@ using MovieMaker.Models.JsonModels;
 using MovieMaker.Models.Model.EnumType;
 using MovieMaker.Models.Model.PropertyEditModel;
 using MovieMaker.Models.Model.Text;
-using MovieMaker.Models.Model.Track.Property;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Text.Cmd;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Track;
 using MovieMaker.RatioService;

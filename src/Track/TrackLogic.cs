@@ -1,6 +1,5 @@
 using MovieMaker.DataBase;
 using MovieMaker.DataBase.ProfessionalTrack.DbContext;
-using MovieMaker.Infrastructure;
 using MovieMaker.Models.Ext;
 using MovieMaker.Models;
 using MovieMaker.Models.JsonModels;

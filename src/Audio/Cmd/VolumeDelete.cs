@@ -1,9 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using MovieMaker.Communication;
-using MovieMaker.Core.Entity;
 using MovieMaker.DependencyInjection;
-using MovieMaker.Infrastructure.MovieClipStatus;
 using MovieMaker.LogFactory.ITF;
 using MovieMaker.Models;
 using MovieMaker.Models.JsonModels;

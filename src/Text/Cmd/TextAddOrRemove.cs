@@ -1,5 +1,3 @@
-using MovieMaker.Bll;
-using MovieMaker.Common;
 using MovieMaker.Communication;
 using MovieMaker.DataBase;
 using MovieMaker.LogFactory;
@@ -7,14 +5,12 @@ using MovieMaker.LogFactory.ITF;
 using MovieMaker.Models;
 using MovieMaker.Models.JsonModels;
 using MovieMaker.Models.Model.EnumType;
-using MovieMaker.ProjectService;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows;
 using MovieMaker.DependencyInjection;
-using MovieMaker.Infrastructure.EventBus;
 
 namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text.Cmd
 {

@@ -9,7 +9,6 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition.Cmd
     using System.Collections.Generic;
     using System.Runtime.Serialization;
     using System.Windows;
-    using MovieMaker.Bll;
 
     /// <summary>
     /// Transition 新增命令

@@ -2,10 +2,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition.Cmd
 {
     using MovieMaker.Models;
     using MovieMaker.Models.JsonModels;
-    using MovieMaker.Models.Model;
     using MovieMaker.Models.Model.EnumType;
     using System.Runtime.Serialization;
-    using MovieMaker.Bll;
     using MovieMaker.Communication;
 
     /// <summary>

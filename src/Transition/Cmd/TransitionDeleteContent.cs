@@ -1,6 +1,5 @@
 namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition.Cmd
 {
-    using MovieMaker.Bll;
     using MovieMaker.Communication;
     using MovieMaker.Models;
     using MovieMaker.Models.JsonModels;

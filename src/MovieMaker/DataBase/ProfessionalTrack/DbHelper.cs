@@ -1,10 +1,15 @@
 using System;
+using System.Linq;
+using MovieMaker.DataBase.ProfessionalTrack.DbContext;
+using MovieMaker.Models;
+using MovieMaker.Models.Model.EnumType;
 using MovieMaker.Models.Model.ProjectManagementModel.ProfessionalTrack;
 
 namespace MovieMaker.DataBase.ProfessionalTrack
 {
     /// <summary>
-    /// The professional track's store: keeps all its data in the track model it wraps.
+    /// The professional track's store: its contexts keep all data in the track model it wraps,
+    /// so every helper made for one project sees one timeline.
     /// </summary>
     public class DbHelper : IDisposable
     {
@@ -13,6 +18,41 @@ namespace MovieMaker.DataBase.ProfessionalTrack
         public DbHelper(ProfessionalTrackModel track)
         {
             _track = track;
+            TrackContext = new TrackContext(track.VideoTracks);
+            AudioTrackContext = new AudioTrackDbContext(track.AudioTracks);
+            MainTrackContext = new MainTrackDbContext(track);
+            MediaContext = new ClipDbContext(track.VideoTracks, TrackType.VideoTrack, MaterialType.Video);
+            TextContext = new ClipDbContext(track.VideoTracks, TrackType.VideoTrack, MaterialType.Text);
+            AnimationContext = new AnimationsDbContext(track.VideoTracks);
+            AudioContext = new ClipDbContext(track.AudioTracks, TrackType.AudioTrack, MaterialType.Audio);
+            EffectContext = new FilterDbContext(track.VideoTracks, MaterialType.EffectFilters);
+            FilterContext = new FilterDbContext(track.VideoTracks, MaterialType.Filters);
+            MotionContext = new FilterDbContext(track.VideoTracks, MaterialType.Motions);
+            TransitionContext = new TransitionContext(track.VideoTracks);
+        }
+
+        public TrackContext TrackContext { get; }
+        public AudioTrackDbContext AudioTrackContext { get; }
+        public MainTrackDbContext MainTrackContext { get; }
+        public ClipDbContext MediaContext { get; }
+        public ClipDbContext TextContext { get; }
+        public AnimationsDbContext AnimationContext { get; }
+        public ClipDbContext AudioContext { get; }
+        public FilterDbContext EffectContext { get; }
+        public FilterDbContext FilterContext { get; }
+        public FilterDbContext MotionContext { get; }
+        public TransitionContext TransitionContext { get; }
+
+        /// <summary>
+        /// The last frame used on any video or audio track; 0 when they are empty.
+        /// </summary>
+        public int GetTrackMaxTime()
+        {
+            return _track.VideoTracks.Concat(_track.AudioTracks)
+                .SelectMany(t => t.Segments)
+                .Select(s => s.Content.EndTime)
+                .DefaultIfEmpty(0)
+                .Max();
         }
 
         public void Dispose()

@@ -1,16 +1,12 @@
-using MovieMaker.ProjectService.TrackOper.Bll;
 using MovieMaker.Communication;
 using MovieMaker.Models.JsonModels;
-using MovieMaker.Models.MaterialConverter;
 using MovieMaker.Models.Model.EnumType;
 using MovieMaker.Models.Model.PropertyEditModel;
-using MovieMaker.ProjectService.TrackOper.Helpers;
 using MovieMaker.RatioService;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using MovieMaker.ProjectService.Helper;
-using MovieMaker.ProjectService.Localization;
 using MovieMaker.Models;
 using MovieMaker.Infrastructure.Helpers;
 using MovieMaker.DependencyInjection;

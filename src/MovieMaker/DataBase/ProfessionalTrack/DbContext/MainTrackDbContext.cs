@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MovieMaker.Models;
+using MovieMaker.Models.JsonModels;
+using MovieMaker.Models.Model.ProjectManagementModel.ProfessionalTrack;
+
+namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
+{
+    /// <summary>
+    /// The placeholder track "Track0" under the main track, and the main track's media with it.
+    /// </summary>
+    public class MainTrackDbContext
+    {
+        private const string MainTrackId = "Track1";
+        private readonly ProfessionalTrackModel _track;
+
+        public MainTrackDbContext(ProfessionalTrackModel track)
+        {
+            _track = track;
+        }
+
+        private IEnumerable<AddClipContent> Placeholders => _track.PlaceholderTrack.Segments.Select(s => s.Content).OfType<AddClipContent>();
+
+        public void AddVideos(AddClipContent clipContent)
+        {
+            _track.PlaceholderTrack.Segments.Add(new TrackSegment { Type = MaterialType.Video, Content = clipContent });
+        }
+
+        public void Delete(AddClipContent clipContent)
+        {
+            _track.PlaceholderTrack.Segments.RemoveAll(s => s.Content == clipContent);
+        }
+
+        public AddClipContent Find(Predicate<AddClipContent> match)
+        {
+            return Placeholders.FirstOrDefault(c => match(c));
+        }
+
+        /// <summary>
+        /// The last frame of the placeholder track; 0 when it is empty.
+        /// </summary>
+        public int GetMaxTime()
+        {
+            return Placeholders.Select(c => c.EndTime).DefaultIfEmpty(0).Max();
+        }
+
+        /// <summary>
+        /// Lays the placeholder track's clips back to back from frame 0 after a length changed.
+        /// </summary>
+        public void UpdateAllStartTime()
+        {
+            int beginTime = 0;
+            foreach (var clip in Placeholders)
+            {
+                clip.BeginTime = beginTime;
+                clip.EndTime = beginTime + clip.Duration - 1;
+                clip.BlankLength = beginTime.ToString();
+                beginTime = clip.EndTime + 1;
+            }
+        }
+
+        /// <summary>
+        /// The main track's media and the placeholder, in BeginTime order.
+        /// </summary>
+        public List<AddClipContent> VideosWithPlaceholderMedia()
+        {
+            var mainTrack = _track.VideoTracks.FirstOrDefault(t => t.ID == MainTrackId);
+            var videos = mainTrack == null ? Enumerable.Empty<AddClipContent>()
+                : mainTrack.Segments.Where(s => s.Type == MaterialType.Video).Select(s => s.Content).OfType<AddClipContent>();
+            return videos.Concat(Placeholders).OrderBy(c => c.BeginTime).ToList();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace MovieMaker.Models
+{
+    public enum FilterType
+    {
+        crop,
+    }
+}

@@ -1,0 +1,8 @@
+namespace MovieMaker.Models.Model.EnumType
+{
+    public enum TrackType
+    {
+        VideoTrack,
+        AudioTrack,
+    }
+}

@@ -1,0 +1,12 @@
+namespace MovieMaker.Models.Model.EnumType
+{
+    public enum TransitionType
+    {
+        Transition,
+        InTransition,
+        OutTransition,
+        From,
+        To,
+        Fitting,
+    }
+}

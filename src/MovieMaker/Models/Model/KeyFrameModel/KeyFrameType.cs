@@ -1,0 +1,7 @@
+namespace MovieMaker.Models.Model.KeyFrameModel
+{
+    public enum KeyFrameType
+    {
+        CustomAnimation,
+    }
+}
