@@ -1,16 +1,23 @@
-using System.Globalization;
-
 namespace MovieMaker.Translation
 {
     public static class LanguageLoader
     {
+        private static LanguageInfo _currentLanguage;
+
+        /// <summary>
+        /// Sets the program's UI language, e.g. "ja".
+        /// </summary>
+        public static void SetCurrentLanguage(string alias)
+        {
+            _currentLanguage = new LanguageInfo { Alias = alias };
+        }
+
         /// <summary>
         /// The program's UI language; "en" where none is set.
         /// </summary>
         public static LanguageInfo GetCurrentLanguage()
         {
-            string alias = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
-            return new LanguageInfo { Alias = alias == "iv" ? "en" : alias };
+            return _currentLanguage ?? new LanguageInfo { Alias = "en" };
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Runtime.Serialization;
 using MovieMaker.Models;
 
@@ -9,8 +10,11 @@ namespace MovieMaker.Models.JsonModels
     [DataContract]
     public class ContentBase
     {
+        /// <summary>
+        /// A new segment gets a new unique id.
+        /// </summary>
         [DataMember]
-        public string ID { get; set; }
+        public string ID { get; set; } = Guid.NewGuid().ToString();
 
         [DataMember]
         public string TrackID { get; set; }
