@@ -3,10 +3,14 @@ using System.Windows;
 using MovieMaker;
 using MovieMaker.DependencyInjection;
 using MovieMaker.Infrastructure.Interfaces;
+using MovieMaker.Models;
 using MovieMaker.Models.Model.ProjectManagementModel;
 using MovieMaker.Models.Model.ProjectManagementModel.ProfessionalTrack;
 using MovieMaker.Models.Model.RatioModel;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.AspectRatio;
+using MovieMaker.ProjectService.ProfessionalTrack.Logic.Media;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
 
 // The editor window's part: start the program, open a new project and edit it.
 new App();
@@ -18,4 +22,36 @@ using (var ratioLogic = new AspectRatioLogic())
     ratioLogic.SetAspectRatio(new AspectRatioModel { RatioX = 16, RatioY = 9 });
     var ratio = ratioLogic.CurrentAspectRatio();
     Console.WriteLine($"aspect ratio {ratio.RatioX}:{ratio.RatioY}");
+}
+
+using (var mediaLogic = new MediaLogic())
+{
+    // Two clips from materials, one after the other on the main track.
+    foreach (var name in new[] { "beach.mp4", "sunset.mp4" })
+    {
+        var material = new MaterialModel
+        {
+            _Type = MaterialType.Videos,
+            Category = MediaType.Videos,
+            DisplayName = name,
+            PreviewPath = "/media/" + name,
+            FpsLength = 250,
+            Width = 1920,
+            Height = 1080,
+        };
+        var entity = new AddMediaEntity
+        {
+            Material = material,
+            TrackId = "Track1",
+            Speed = 1,
+            BeginTime = mediaLogic.GetMainTrackAddTime(mediaLogic.GetMaxTime("Track1"), false),
+        };
+        var (clip, command) = mediaLogic.AddByMaterial(entity);
+        Console.WriteLine($"add {clip.Title}: {JsonConvert.SerializeObject(command, new StringEnumConverter())}");
+    }
+
+    foreach (var clip in mediaLogic.FindAllMediaClip("Track1"))
+    {
+        Console.WriteLine($"Track1: {clip.Title} frames {clip.BeginTime}-{clip.EndTime}");
+    }
 }

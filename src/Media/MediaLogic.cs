@@ -359,8 +359,12 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Media
 
         public CommandModel AddClipAnimation(AddClipContent clipContent, List<ClipAnimationPropertiesModel> animations)
         {
-
-            return new CommandModel();
+            var command = new CommandModel();
+            foreach (var animation in animations)
+            {
+                command.Combine(AddEffect(clipContent, animation.AnimationMaterial).Item2);
+            }
+            return command;
         }
         #endregion
 

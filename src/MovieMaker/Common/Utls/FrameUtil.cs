@@ -6,11 +6,11 @@ namespace MovieMaker.Common.Utls
     public static class FrameUtil
     {
         /// <summary>
-        /// The frame at a time in seconds, rounded.
+        /// The last frame of a span of that many seconds (-1 for none).
         /// </summary>
         public static int ConvertToFrame(double seconds)
         {
-            return (int)Math.Round(TimeConverter.ConverterToFrame(seconds), MidpointRounding.AwayFromZero);
+            return TimeConverter.GetOut((int)Math.Round(TimeConverter.ConverterToFrame(seconds), MidpointRounding.AwayFromZero));
         }
     }
 }

@@ -34,9 +34,9 @@ namespace MovieMaker.Models.JsonModels
         public List<KeyFrameBaseEntity> KeyFrameBaseEntities { get; set; } = new List<KeyFrameBaseEntity>();
 
         /// <summary>
-        /// Colour and LUT attributes; null where none is set.
+        /// Colour and LUT attributes.
         /// </summary>
-        public EffectAttributeModel AttributeInfo { get; set; }
+        public EffectAttributeModel AttributeInfo { get; set; } = new EffectAttributeModel();
 
         /// <summary>
         /// The bubble material of a sticker text; null for other clips.

@@ -22,9 +22,13 @@ namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
 
         private IEnumerable<AddClipContent> Placeholders => _track.PlaceholderTrack.Segments.Select(s => s.Content).OfType<AddClipContent>();
 
+        /// <summary>
+        /// Appends the clip to the placeholder track.
+        /// </summary>
         public void AddVideos(AddClipContent clipContent)
         {
             _track.PlaceholderTrack.Segments.Add(new TrackSegment { Type = MaterialType.Video, Content = clipContent });
+            UpdateAllStartTime();
         }
 
         public void Delete(AddClipContent clipContent)
