@@ -5,6 +5,10 @@ namespace MovieMaker.Models
     /// </summary>
     public enum MediaType
     {
+        /// <summary>
+        /// Not a picture or a video: audio, text, effects.
+        /// </summary>
+        None,
         Pictures,
         Videos,
     }
