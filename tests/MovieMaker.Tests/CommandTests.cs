@@ -17,7 +17,7 @@ namespace MovieMaker.Tests
         {
             var material = TestProject.Video();
             material.IsNotFound = true;
-            return new AddClipContent { RawModel = material, In = "10", Out = "59", BeginTime = 100, Resource = "/media/clip.mp4", MltService = "avformat" };
+            return new AddClipContent { RawModel = material, In = "10", Out = "59", BeginTime = 100, EndTime = 149, Resource = "/media/clip.mp4", MltService = "avformat" };
         }
 
         [Fact]

@@ -44,9 +44,10 @@ namespace MovieMaker.Models.JsonModels
         public MaterialModel BubbleMaterial { get; set; }
 
         /// <summary>
-        /// Length in frames: Out and In are both inclusive.
+        /// Length in frames on the timeline: BeginTime and EndTime are both inclusive. Edits that
+        /// re-time a clip set its times first and rebuild Out from this length.
         /// </summary>
-        public int Duration => int.Parse(Out) - int.Parse(In) + 1;
+        public int Duration => EndTime - BeginTime + 1;
 
         public AlterClipContent ToAlterClip(string newIn, string newOut, int index)
         {

@@ -58,7 +58,7 @@ namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
             foreach (var clip in Placeholders)
             {
                 clip.BeginTime = beginTime;
-                clip.EndTime = beginTime + clip.Duration - 1;
+                clip.EndTime = beginTime + int.Parse(clip.Out) - int.Parse(clip.In);
                 clip.BlankLength = beginTime.ToString();
                 beginTime = clip.EndTime + 1;
             }
