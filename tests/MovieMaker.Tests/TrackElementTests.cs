@@ -42,7 +42,7 @@ namespace MovieMaker.Tests
             logic.TrimClip(clip, (int)TrimClipAlignment.RIGHT, 40);
             Assert.Equal((189, "49"), (clip.EndTime, clip.Out));
 
-            var moved = logic.AlterClip(clip, 0, 99, "Track3");
+            var moved = logic.AlterClip(clip, 200, 299, "Track3");
             Assert.Equal(("Track3", "99"), (clip.TrackID, clip.Out));
             Assert.Null(logic.FindClip(clip.ID, "Track2"));
             Assert.Equal(MovieCommand.AddVideo_ResizeTransformFilter, moved.Last().Command);

@@ -64,7 +64,8 @@ namespace MovieMaker.DataBase
         }
 
         /// <summary>
-        /// Places the content on its track, which is created where the store has none yet.
+        /// Places the content on its track, which is created where the store has none yet, and
+        /// renumbers the track's clips.
         /// </summary>
         protected void AddSegment(ContentBase content, MaterialType type)
         {
@@ -77,13 +78,17 @@ namespace MovieMaker.DataBase
                 _tracks.Sort((a, b) => a.Level.CompareTo(b.Level));
             }
             track.Segments.Add(new TrackSegment { Type = type, Content = content });
+            Sort(track.ID);
         }
 
+        /// <summary>
+        /// Takes the content off its track and renumbers the clips left there.
+        /// </summary>
         protected void DeleteSegment(ContentBase content)
         {
-            foreach (var track in _tracks)
+            foreach (var track in _tracks.Where(t => t.Segments.RemoveAll(s => s.Content == content) > 0).ToList())
             {
-                track.Segments.RemoveAll(s => s.Content == content);
+                Sort(track.ID);
             }
         }
 
