@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using MovieMaker;
 using MovieMaker.DependencyInjection;
@@ -8,7 +9,9 @@ using MovieMaker.Models.Model.ProjectManagementModel;
 using MovieMaker.Models.Model.ProjectManagementModel.ProfessionalTrack;
 using MovieMaker.Models.Model.RatioModel;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.AspectRatio;
+using MovieMaker.Models.Model.EnumType;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Media;
+using MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 
@@ -50,8 +53,22 @@ using (var mediaLogic = new MediaLogic())
         Console.WriteLine($"add {clip.Title}: {JsonConvert.SerializeObject(command, new StringEnumConverter())}");
     }
 
-    foreach (var clip in mediaLogic.FindAllMediaClip("Track1"))
+    var clips = mediaLogic.FindAllMediaClip("Track1");
+    foreach (var clip in clips)
     {
         Console.WriteLine($"Track1: {clip.Title} frames {clip.BeginTime}-{clip.EndTime}");
+    }
+
+    // A one-second dissolve between the two clips.
+    using (var transitionLogic = new TransitionLogic())
+    {
+        var dissolve = new MaterialModel
+        {
+            _Type = MaterialType.Transition,
+            EffectName = "dissolve",
+            EffectJson = new Dictionary<string, string> { ["mlt_service"] = "luma" },
+        };
+        var (transition, command) = transitionLogic.AddTransition(dissolve, 1.0, TransitionType.Transition, clips[0].ID, clips[1].ID);
+        Console.WriteLine($"add transition frames {transition.BeginTime}-{transition.EndTime}: {JsonConvert.SerializeObject(command, new StringEnumConverter())}");
     }
 }
