@@ -651,10 +651,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
         private bool CalcAttachDragAddTrack(string trackId, int beginTime, out string newTrackId)
         {
             newTrackId = string.Empty;
-            // GetTrackID() - 1 converts a track number to an index in the list with Track1
-            // removed. For example, Track3 gives index 2, which is Track4 if the list is in order.
-            // This off-by-one starts the search one track above the target, so review it.
-            int index = string.IsNullOrEmpty(trackId) ? 0 : trackId.GetTrackID() - 1;
+            // GetTrackID() - 2 converts a track number to an index in the list with Track1
+            // removed. For example, Track3 gives index 1, which is Track3 if the list is in order.
+            int index = string.IsNullOrEmpty(trackId) ? 0 : trackId.GetTrackID() - 2;
             if (index < 0)
             {
                 index = 0;
@@ -771,9 +770,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             newTrackId = string.Empty;
             trimLeft = 0;
             trimRight = 0;
-            // GetTrackID() - 1 maps to the attach-only list, which starts with Track2. A negative
-            // index is not clamped here as it is in CalcAttachDragAddTrack.
-            int index = string.IsNullOrEmpty(trackId) ? 0 : trackId.GetTrackID() - 1;
+            // GetTrackID() - 2 maps to the attach-only list, which starts with Track2; Track1
+            // maps to its start.
+            int index = string.IsNullOrEmpty(trackId) ? 0 : Math.Max(0, trackId.GetTrackID() - 2);
             var tracks = GetAllVideoTrack();
             tracks.RemoveAll(t => t.ID == "Track1");
 
