@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using MovieMaker.DataBase.ProfessionalTrack.DbContext;
 using MovieMaker.Models;
+using MovieMaker.Models.JsonModels;
 using MovieMaker.Models.Model.EnumType;
 using MovieMaker.Models.Model.ProjectManagementModel.ProfessionalTrack;
 
@@ -21,26 +22,26 @@ namespace MovieMaker.DataBase.ProfessionalTrack
             TrackContext = new TrackContext(track.VideoTracks);
             AudioTrackContext = new AudioTrackDbContext(track.AudioTracks);
             MainTrackContext = new MainTrackDbContext(track);
-            MediaContext = new ClipDbContext(track.VideoTracks, TrackType.VideoTrack, MaterialType.Video);
-            TextContext = new ClipDbContext(track.VideoTracks, TrackType.VideoTrack, MaterialType.Text);
+            MediaContext = new SegmentDbContext<AddClipContent>(track.VideoTracks, TrackType.VideoTrack, MaterialType.Video);
+            TextContext = new SegmentDbContext<AddClipContent>(track.VideoTracks, TrackType.VideoTrack, MaterialType.Text);
             AnimationContext = new AnimationsDbContext(track.VideoTracks);
-            AudioContext = new ClipDbContext(track.AudioTracks, TrackType.AudioTrack, MaterialType.Audio);
-            EffectContext = new FilterDbContext(track.VideoTracks, MaterialType.EffectFilters);
-            FilterContext = new FilterDbContext(track.VideoTracks, MaterialType.Filters);
-            MotionContext = new FilterDbContext(track.VideoTracks, MaterialType.Motions);
+            AudioContext = new SegmentDbContext<AddClipContent>(track.AudioTracks, TrackType.AudioTrack, MaterialType.Audio);
+            EffectContext = new SegmentDbContext<AddFilterContent>(track.VideoTracks, TrackType.VideoTrack, MaterialType.EffectFilters);
+            FilterContext = new SegmentDbContext<AddFilterContent>(track.VideoTracks, TrackType.VideoTrack, MaterialType.Filters);
+            MotionContext = new SegmentDbContext<AddFilterContent>(track.VideoTracks, TrackType.VideoTrack, MaterialType.Motions);
             TransitionContext = new TransitionContext(track.VideoTracks);
         }
 
         public TrackContext TrackContext { get; }
         public AudioTrackDbContext AudioTrackContext { get; }
         public MainTrackDbContext MainTrackContext { get; }
-        public ClipDbContext MediaContext { get; }
-        public ClipDbContext TextContext { get; }
+        public SegmentDbContext<AddClipContent> MediaContext { get; }
+        public SegmentDbContext<AddClipContent> TextContext { get; }
         public AnimationsDbContext AnimationContext { get; }
-        public ClipDbContext AudioContext { get; }
-        public FilterDbContext EffectContext { get; }
-        public FilterDbContext FilterContext { get; }
-        public FilterDbContext MotionContext { get; }
+        public SegmentDbContext<AddClipContent> AudioContext { get; }
+        public SegmentDbContext<AddFilterContent> EffectContext { get; }
+        public SegmentDbContext<AddFilterContent> FilterContext { get; }
+        public SegmentDbContext<AddFilterContent> MotionContext { get; }
         public TransitionContext TransitionContext { get; }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
     /// <summary>
     /// The animation clips on the video tracks.
     /// </summary>
-    public class AnimationsDbContext : ClipDbContext
+    public class AnimationsDbContext : SegmentDbContext<AddClipContent>
     {
         public AnimationsDbContext(List<TrackContent> tracks) : base(tracks, TrackType.VideoTrack, MaterialType.Animation)
         {

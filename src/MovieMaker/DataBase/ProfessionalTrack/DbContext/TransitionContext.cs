@@ -8,25 +8,10 @@ namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
     /// <summary>
     /// The transitions between clips on video tracks.
     /// </summary>
-    public class TransitionContext : SegmentsBase
+    public class TransitionContext : SegmentDbContext<TransitionContent>
     {
-        public TransitionContext(List<TrackContent> tracks) : base(tracks, TrackType.VideoTrack)
+        public TransitionContext(List<TrackContent> tracks) : base(tracks, TrackType.VideoTrack, MaterialType.Transition)
         {
-        }
-
-        protected override bool Holds(TrackSegment segment)
-        {
-            return segment.Type == MaterialType.Transition;
-        }
-
-        public void Add(TransitionContent transitionContent)
-        {
-            AddSegment(transitionContent, MaterialType.Transition);
-        }
-
-        public void Delete(TransitionContent transitionContent)
-        {
-            DeleteSegment(transitionContent);
         }
     }
 }
