@@ -64,6 +64,16 @@ namespace MovieMaker.DataBase
         }
 
         /// <summary>
+        /// Adds the track to the list, kept in level order.
+        /// </summary>
+        protected TrackContent InsertTrack(TrackContent track)
+        {
+            _tracks.Add(track);
+            _tracks.Sort((a, b) => a.Level.CompareTo(b.Level));
+            return track;
+        }
+
+        /// <summary>
         /// Places the content on its track, which is created where the store has none yet, and
         /// renumbers the track's clips.
         /// </summary>
@@ -73,9 +83,7 @@ namespace MovieMaker.DataBase
             if (track == null)
             {
                 string digits = new string(content.TrackID.Where(char.IsDigit).ToArray());
-                track = new TrackContent { ID = content.TrackID, Type = _trackType, Level = digits.Length == 0 ? 0 : int.Parse(digits) };
-                _tracks.Add(track);
-                _tracks.Sort((a, b) => a.Level.CompareTo(b.Level));
+                track = InsertTrack(new TrackContent { ID = content.TrackID, Type = _trackType, Level = digits.Length == 0 ? 0 : int.Parse(digits) });
             }
             track.Segments.Add(new TrackSegment { Type = type, Content = content });
             Sort(track.ID);

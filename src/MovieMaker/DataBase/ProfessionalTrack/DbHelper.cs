@@ -21,8 +21,8 @@ namespace MovieMaker.DataBase.ProfessionalTrack
             _track = track;
             TrackContext = new TrackContext(track.VideoTracks);
             AudioTrackContext = new AudioTrackDbContext(track.AudioTracks);
-            MainTrackContext = new MainTrackDbContext(track);
             MediaContext = new SegmentDbContext<AddClipContent>(track.VideoTracks, TrackType.VideoTrack, MaterialType.Video);
+            MainTrackContext = new MainTrackDbContext(track, MediaContext);
             TextContext = new SegmentDbContext<AddClipContent>(track.VideoTracks, TrackType.VideoTrack, MaterialType.Text);
             AnimationContext = new AnimationsDbContext(track.VideoTracks);
             AudioContext = new SegmentDbContext<AddClipContent>(track.AudioTracks, TrackType.AudioTrack, MaterialType.Audio);

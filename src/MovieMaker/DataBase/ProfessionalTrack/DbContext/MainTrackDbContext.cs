@@ -14,10 +14,12 @@ namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
     {
         private const string MainTrackId = "Track1";
         private readonly ProfessionalTrackModel _track;
+        private readonly SegmentDbContext<AddClipContent> _mediaContext;
 
-        public MainTrackDbContext(ProfessionalTrackModel track)
+        public MainTrackDbContext(ProfessionalTrackModel track, SegmentDbContext<AddClipContent> mediaContext)
         {
             _track = track;
+            _mediaContext = mediaContext;
         }
 
         private IEnumerable<AddClipContent> Placeholders => _track.PlaceholderTrack.Segments.Select(s => s.Content).OfType<AddClipContent>();
@@ -69,10 +71,7 @@ namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
         /// </summary>
         public List<AddClipContent> VideosWithPlaceholderMedia()
         {
-            var mainTrack = _track.VideoTracks.FirstOrDefault(t => t.ID == MainTrackId);
-            var videos = mainTrack == null ? Enumerable.Empty<AddClipContent>()
-                : mainTrack.Segments.Where(s => s.Type == MaterialType.Video).Select(s => s.Content).OfType<AddClipContent>();
-            return videos.Concat(Placeholders).OrderBy(c => c.BeginTime).ToList();
+            return _mediaContext.GetSegments<AddClipContent>(MainTrackId).Concat(Placeholders).OrderBy(c => c.BeginTime).ToList();
         }
     }
 }

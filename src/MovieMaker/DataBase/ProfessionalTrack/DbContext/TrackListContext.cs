@@ -26,9 +26,7 @@ namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
         /// </summary>
         public TrackContent Add(TrackContent track)
         {
-            Tracks.Add(track);
-            Tracks.Sort((a, b) => a.Level.CompareTo(b.Level));
-            return track;
+            return InsertTrack(track);
         }
 
         public TrackContent Add(TrackType type, string id, int level, bool isMain)
