@@ -250,9 +250,10 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Animation
 				CommandModel t1 = DeleteClip(clipContent);
 				command.Combine(t1);
 
-				// TrackID must change between the delete and the add, or the add lands back on the
-				// old track.
+				// TrackID, the clip's and its filters', must change between the delete and the add,
+				// or the add lands back on the old track.
 				clipContent.TrackID = in_strTrackId;
+				clipContent.EffectIds.ForEach(t => t.TrackID = in_strTrackId);
 				CommandModel t2 = AddClip(clipContent);
 				command.Combine(t2);
 			}

@@ -391,6 +391,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Media
             // Updates exclude the audio filters. Those are managed by the audio-property path.
             GetMediaEffectIdDeleteCommand(clipContent, command, true);
             command.Combine(MediaAlterContent.ToCommandObject(clipContent, newIndex));
+            // The filters added back after the alter name the clip by its new index.
+            clipContent.Index = newIndex;
             GetMediaEffectIdAddCommand(clipContent, command, true);
             return command;
         }

@@ -792,10 +792,12 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text
             if (!String.IsNullOrEmpty(trackId) && trackId != clipConent.TrackID)
             {
                 // DeleteClip runs while TrackID still names the old track; the new id is assigned
-                // only after that. Reordering these steps would delete from the wrong track.
+                // only after that, to the clip and its filters. Reordering these steps would delete
+                // from the wrong track.
                 CommandModel deleteResult = DeleteClip(clipConent);
                 cmdModel.Combine(deleteResult);
                 clipConent.TrackID = trackId;
+                clipConent.EffectIds.ForEach(t => t.TrackID = trackId);
                 CommandModel createResult = AddClip(clipConent);
                 cmdModel.Combine(createResult);
             }
@@ -876,6 +878,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text
             CommandModel cmdModel = new CommandModel();
             cmdModel.Combine(DeleteClip(clipContent));
             clipContent.TrackID = trackId;
+            clipContent.EffectIds.ForEach(t => t.TrackID = trackId);
             cmdModel.Combine(AddClip(clipContent));
             return cmdModel;
         }

@@ -190,6 +190,22 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
+        public void J7_MovedClip_SendsItsLutWithItsNewIndex()
+        {
+            TestProject.Open();
+            var logic = new MediaLogic();
+            var canyon = TestProject.AddMedia(TestProject.Video(100, "canyon.mp4"), 0, "Track2");
+            TestProject.AddMedia(TestProject.Video(100, "valley.mp4"), 100, "Track2");
+            logic.ChangeLutEffect(canyon, "Dusk", "/luts/dusk.cube");
+
+            var command = logic.MoveTrimClip(canyon, 300, 0, 0);
+
+            Assert.Equal(1, ((MediaAlterContent)command.Single(a => a.Content is MediaAlterContent).Content).IndexNew);
+            Assert.Equal(1, ((MediaLut3dAdd)command.Single(a => a.Content is MediaLut3dAdd).Content).Index);
+            Assert.Equal(1, canyon.AttributeInfo.LutFilter.Index);
+        }
+
+        [Fact]
         public void J8_Crop_ReplacesTheEarlierCrop_AndDeleteRemovesIt()
         {
             TestProject.Open();
@@ -297,6 +313,21 @@ namespace MovieMaker.Tests
             logic.DeleteClip(clip);
             Assert.Contains(logic.AppendPlaceholder(), a => a.Command == MovieCommand.Remove);
             Assert.Null(logic.FindByTimeContainPlaceholderMedia(10));
+        }
+
+        [Fact]
+        public void J12_ClipCoveringAFrame_IsFoundBeforeThePlaceholder()
+        {
+            TestProject.Open();
+            var logic = new MediaLogic();
+            var a = TestProject.AddMedia(TestProject.Video(100), 0);
+            var b = TestProject.AddMedia(TestProject.Video(50), 100);
+            TestProject.AddMedia(TestProject.Video(100), 120, "Track2");
+            logic.AppendPlaceholder();
+
+            Assert.Same(a, logic.FindByTimeContainPlaceholderMedia(50));
+            Assert.Same(b, logic.FindByTimeContainPlaceholderMedia(120));
+            Assert.True(logic.FindByTimeContainPlaceholderMedia(200).PlaceholderMedia);
         }
     }
 }

@@ -92,6 +92,19 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
+        public void J18_TextMovedToAnotherTrack_TakesItsResizeFilterAlong()
+        {
+            TestProject.Open();
+            var logic = new TextLogic();
+            var video = logic.AddClipByMaterial(Text("VideoText", MediaType.Videos), null, 0, 50, "Track3", null).Item1;
+
+            var moved = logic.AlterClip(video, 100, 149, "Track7");
+            Assert.Equal("Track7", ((TextAddResizeFilter)moved.Single(a => a.Content is TextAddResizeFilter).Content).TrackID);
+            logic.AlterTrack(video, 4);
+            Assert.Equal(video.TrackID, Assert.Single(video.EffectIds).TrackID);
+        }
+
+        [Fact]
         public void J19_PositionAndBackgrounds_UpdateTheResizeFilter()
         {
             TestProject.Open();

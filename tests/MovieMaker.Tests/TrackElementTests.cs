@@ -3,6 +3,7 @@ using MovieMaker.Models;
 using MovieMaker.Models.Model.EnumType;
 using MovieMaker.Models.Model.PropertyEditModel;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Animation;
+using MovieMaker.ProjectService.ProfessionalTrack.Logic.Animation.Cmd;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Effect;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Effect.Cmd;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Filter;
@@ -46,6 +47,8 @@ namespace MovieMaker.Tests
             Assert.Equal(("Track3", "99"), (clip.TrackID, clip.Out));
             Assert.Null(logic.FindClip(clip.ID, "Track2"));
             Assert.Equal(MovieCommand.AddVideo_ResizeTransformFilter, moved.Last().Command);
+            Assert.Equal("Track3", ((AnimationResizeAdd)moved.Last().Content).TrackID);
+            Assert.Equal("Track3", clip.EffectIds[0].TrackID);
             logic.Move(copy, 0, 0, 49);
             Assert.Equal((0, 1), (copy.Index, clip.Index));
 

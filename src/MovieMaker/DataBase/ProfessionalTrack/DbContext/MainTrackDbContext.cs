@@ -67,11 +67,11 @@ namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
         }
 
         /// <summary>
-        /// The main track's media and the placeholder, in BeginTime order.
+        /// The main track's media in BeginTime order, then the placeholder, so that a clip covering a frame comes first.
         /// </summary>
         public List<AddClipContent> VideosWithPlaceholderMedia()
         {
-            return _mediaContext.GetSegments<AddClipContent>(MainTrackId).Concat(Placeholders).OrderBy(c => c.BeginTime).ToList();
+            return _mediaContext.GetSegments<AddClipContent>(MainTrackId).Concat(Placeholders).ToList();
         }
     }
 }
