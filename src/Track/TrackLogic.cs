@@ -902,7 +902,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             var minClipFPS = ClipHelper.GetClipContentMinFPS(clipContent);
 
             //转场特殊处理-添加转场影响宽度,计算时一定要把转场宽度计算进来
-            if (clipContent.RawModel._Type == MaterialType.Media)
+            if (clipContent.RawModel.Category == MediaType.Videos || clipContent.RawModel.Category == MediaType.Pictures)
             {
                 var fpsCount = GetTransitionDuration(clipContent, out var inFrame, out var outFrame);
                 // A media clip must stay long enough to hold its in and out transition frames as
@@ -924,7 +924,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
                 // the maximum.
                 if (calcInFrame < 0)
                 {
-                    if (clipContent.RawModel._Type == MaterialType.Media && clipContent.RawModel.Category == MediaType.Pictures)
+                    if (clipContent.RawModel.Category == MediaType.Pictures)
                     {
                         var clipFps = TimeConverter.GetFPSLength(calcOutFrame - calcInFrame);
                         if (clipFps > minClipDurationFPS)
@@ -1184,6 +1184,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             switch (clipContent.RawModel._Type)
             {
                 case MaterialType.Media:
+                case MaterialType.Videos:
+                case MaterialType.Image:
                     minFPS = GetVideoImageMinFps(clipContent, out inFrame, out outFrame);
                     break;
                 case MaterialType.Audio:

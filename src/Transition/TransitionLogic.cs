@@ -593,10 +593,15 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition
             var type = transitionContent.TransitionType;
             var tranTime = transitionContent.TranTime;
 
-            // Both checks get the same ref variables. If the first fails, the second starts from
-            // whatever values the first left behind, not from the stored type and time.
-            return CanApplyTransionType(preClip, nextClip, ref type, ref tranTime)
-                || CanApplyTransion(preClip, nextClip, ref type, ref tranTime);
+            // Same fallback order as Add: if the first check fails, the second starts again from
+            // the stored type and time, since the first may have changed both through ref.
+            if (CanApplyTransionType(preClip, nextClip, ref type, ref tranTime))
+            {
+                return true;
+            }
+            type = transitionContent.TransitionType;
+            tranTime = transitionContent.TranTime;
+            return CanApplyTransion(preClip, nextClip, ref type, ref tranTime);
         }
         /// <summary>
         /// 查找单个转场(使用转场ID)

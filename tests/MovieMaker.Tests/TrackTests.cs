@@ -162,5 +162,23 @@ namespace MovieMaker.Tests
             new MediaLogic().AppendPlaceholder();
             Assert.Equal(249, logic.GetMaxTime());
         }
+
+        [Fact]
+        public void J27_VideoClipRules_CountTheTransitionFrames_AndPicturesExtendLeft()
+        {
+            TestProject.Open();
+            var logic = new TrackLogic();
+            var a = TestProject.AddMedia(TestProject.Video(200), 0);
+            var b = TestProject.AddMedia(TestProject.Video(150), 200);
+            var picture = TestProject.AddMedia(TestProject.Picture(), 30, "Track2");
+            new TransitionLogic().AddTransition(TestProject.Effect(MaterialType.Transition, "luma"), 1.0, TransitionType.Transition, a.ID, b.ID);
+
+            Assert.False(logic.CheckCanSplit(185, a));
+            Assert.False(logic.CheckCanSplit(210, b));
+            logic.CanTrim(a, 200, 0, -195, out _, out int right);
+            Assert.Equal(-178, right);
+            Assert.True(logic.CanTrim(picture, 125, -20, 0, out int left, out _));
+            Assert.Equal(-20, left);
+        }
     }
 }

@@ -71,6 +71,21 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
+        public void J24_CanMoveTransition_RetriesFromTheStoredTypeAndTime()
+        {
+            TestProject.Open();
+            var logic = new TransitionLogic();
+            var a = TestProject.AddMedia(TestProject.Video(200), 0);
+            var b = TestProject.AddMedia(TestProject.Video(150), 200);
+            var c = TestProject.AddMedia(TestProject.Video(14), 350);
+            var d = TestProject.AddMedia(TestProject.Video(20), 364);
+            var transition = logic.AddTransition(Dissolve(), 1.0, TransitionType.Transition, a.ID, b.ID).Item1;
+
+            Assert.True(logic.CanApplyTransionType("Track1", 1.0, TransitionType.Transition, c.ID, d.ID));
+            Assert.True(logic.CanMoveTransition(transition, "Track1", c.ID, d.ID));
+        }
+
+        [Fact]
         public void J24_ThumbImage_IsRebasedOntoTheConfigPath_WhenMissing()
         {
             var logic = new TransitionLogic();
