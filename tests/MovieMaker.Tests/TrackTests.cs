@@ -45,6 +45,34 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
+        public void J25_DeletedTrack_TracksAboveMoveDownWithWhatLiesOnThem()
+        {
+            TestProject.Open();
+            var logic = new TrackLogic();
+            for (int i = 0; i < 8; i++)
+            {
+                logic.Add();
+            }
+            var clip = TestProject.AddMedia(TestProject.Video(100), 0, "Track6");
+
+            logic.Delete(logic.GetTrackContentByTrackId("Track5"));
+            Assert.Equal("Track8", logic.Add().ID);
+            Assert.Equal(Enumerable.Range(1, 8).Select(i => "Track" + i), logic.GetAllVideoTrack().Select(t => t.ID));
+            Assert.Same(clip, logic.FindClip(clip.ID, "Track5"));
+            Assert.Equal(new[] { clip }, logic.GetSegments("Track5"));
+            Assert.Equal("Track5", Assert.Single(clip.EffectIds).TrackID);
+            Assert.True(logic.CalcAttachDragAdd(0, 50, "Track7", out string trackId, out _));
+            Assert.Equal("Track7", trackId);
+
+            logic.AddAudioTrack();
+            logic.AddAudioTrack();
+            logic.AddAudioTrack();
+            logic.DeleteAudioTrack(logic.GetTrackContentByTrackId("AudioTrack1"));
+            Assert.Equal("AudioTrack2", logic.AddAudioTrack().ID);
+            Assert.Equal(new[] { "AudioTrack0", "AudioTrack1", "AudioTrack2" }, logic.GetAllAudioTrack().Select(t => t.ID));
+        }
+
+        [Fact]
         public void J25_Lookups_FindSegmentsByTrackTimeAndId()
         {
             TestProject.Open();

@@ -35,11 +35,39 @@ namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
         }
 
         /// <summary>
-        /// Takes the track out, with what lies on it.
+        /// Takes the track out, with what lies on it. Each track above it moves down one, so the
+        /// tracks stay numbered without gaps.
         /// </summary>
         public void Delete(TrackContent track)
         {
             Tracks.Remove(track);
+            foreach (var above in Tracks.Where(t => t.Level > track.Level))
+            {
+                Renumber(above, above.Level - 1);
+            }
+        }
+
+        /// <summary>
+        /// Gives the track a new level, and the id of that level to it and to everything on it.
+        /// </summary>
+        private static void Renumber(TrackContent track, int level)
+        {
+            string id = track.ID.TrimEnd("0123456789".ToCharArray()) + level;
+            track.Level = level;
+            track.ID = id;
+            foreach (var content in track.Segments.Select(s => s.Content))
+            {
+                content.TrackID = id;
+                if (content is AddClipContent clip)
+                {
+                    clip.EffectIds.ForEach(f => f.TrackID = id);
+                }
+                if (content is TransitionContent transition)
+                {
+                    transition.TrackID_A = id;
+                    transition.TrackID_B = id;
+                }
+            }
         }
 
         public TrackContent GetTrackById(string trackId)
