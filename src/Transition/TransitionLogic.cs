@@ -584,24 +584,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition
         /// <returns></returns>
         public bool CanMoveTransition(TransitionContent transitionContent, string trackId, string clipA, string clipB)
         {
-            var mediaList = DbHelper.TrackContext.GetSegments<AddClipContent>(trackId);
-            AddClipContent preClip = mediaList.FirstOrDefault(t => t.ID == clipA);
-            AddClipContent nextClip = mediaList.FirstOrDefault(t => t.ID == clipB);
-            if (preClip == null || nextClip == null)
-                return false;
-
-            var type = transitionContent.TransitionType;
-            var tranTime = transitionContent.TranTime;
-
-            // Same fallback order as Add: if the first check fails, the second starts again from
-            // the stored type and time, since the first may have changed both through ref.
-            if (CanApplyTransionType(preClip, nextClip, ref type, ref tranTime))
-            {
-                return true;
-            }
-            type = transitionContent.TransitionType;
-            tranTime = transitionContent.TranTime;
-            return CanApplyTransion(preClip, nextClip, ref type, ref tranTime);
+            // The track's check looks the clips up and, as Add does, starts its second check
+            // again from the stored type and time.
+            return CanApplyTransionType(trackId, transitionContent.TranTime, transitionContent.TransitionType, clipA, clipB);
         }
         /// <summary>
         /// 查找单个转场(使用转场ID)
