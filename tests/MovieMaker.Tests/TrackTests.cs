@@ -45,7 +45,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J25_DeletedTrack_TracksAboveMoveDownWithWhatLiesOnThem()
+        public void J25_DeletedTrack_TracksAboveMoveDown_AndMoveUpAgainWhenItIsPutBack()
         {
             TestProject.Open();
             var logic = new TrackLogic();
@@ -53,23 +53,35 @@ namespace MovieMaker.Tests
             {
                 logic.Add();
             }
+            var deleted = TestProject.AddMedia(TestProject.Video(100), 0, "Track5");
             var clip = TestProject.AddMedia(TestProject.Video(100), 0, "Track6");
+            var track = logic.GetTrackContentByTrackId("Track5");
 
-            logic.Delete(logic.GetTrackContentByTrackId("Track5"));
-            Assert.Equal("Track8", logic.Add().ID);
-            Assert.Equal(Enumerable.Range(1, 8).Select(i => "Track" + i), logic.GetAllVideoTrack().Select(t => t.ID));
+            logic.Delete(track);
+            Assert.Equal(Enumerable.Range(1, 7).Select(i => "Track" + i), logic.GetAllVideoTrack().Select(t => t.ID));
             Assert.Same(clip, logic.FindClip(clip.ID, "Track5"));
             Assert.Equal(new[] { clip }, logic.GetSegments("Track5"));
             Assert.Equal("Track5", Assert.Single(clip.EffectIds).TrackID);
             Assert.True(logic.CalcAttachDragAdd(0, 50, "Track7", out string trackId, out _));
             Assert.Equal("Track7", trackId);
 
+            logic.Add(track);
+            Assert.Equal(Enumerable.Range(1, 8).Select(i => "Track" + i), logic.GetAllVideoTrack().Select(t => t.ID));
+            Assert.Equal(new[] { deleted }, logic.GetSegments("Track5"));
+            Assert.Same(clip, logic.FindClip(clip.ID, "Track6"));
+            Assert.Equal(new[] { clip }, logic.GetSegments("Track6"));
+            Assert.Equal("Track6", Assert.Single(clip.EffectIds).TrackID);
+            Assert.Equal("Track9", logic.Add().ID);
+
             logic.AddAudioTrack();
             logic.AddAudioTrack();
             logic.AddAudioTrack();
-            logic.DeleteAudioTrack(logic.GetTrackContentByTrackId("AudioTrack1"));
-            Assert.Equal("AudioTrack2", logic.AddAudioTrack().ID);
+            var audioTrack = logic.GetTrackContentByTrackId("AudioTrack1");
+            logic.DeleteAudioTrack(audioTrack);
+            Assert.Equal(new[] { "AudioTrack0", "AudioTrack1" }, logic.GetAllAudioTrack().Select(t => t.ID));
+            logic.AddAudioTrack(audioTrack);
             Assert.Equal(new[] { "AudioTrack0", "AudioTrack1", "AudioTrack2" }, logic.GetAllAudioTrack().Select(t => t.ID));
+            Assert.Same(audioTrack, logic.GetTrackContentByTrackId("AudioTrack1"));
         }
 
         [Fact]

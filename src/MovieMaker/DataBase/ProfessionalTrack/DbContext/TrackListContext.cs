@@ -22,10 +22,15 @@ namespace MovieMaker.DataBase.ProfessionalTrack.DbContext
         public int Count => Tracks.Count;
 
         /// <summary>
-        /// Puts back a track that was taken out, with what lies on it.
+        /// Puts back a track that was taken out, with what lies on it. Each track at or above its
+        /// level moves up one; a new track takes the next free level and moves none.
         /// </summary>
         public TrackContent Add(TrackContent track)
         {
+            foreach (var above in Tracks.Where(t => t.Level >= track.Level))
+            {
+                Renumber(above, above.Level + 1);
+            }
             return InsertTrack(track);
         }
 
