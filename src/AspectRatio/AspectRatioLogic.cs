@@ -33,11 +33,11 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.AspectRatio
         }
 
         /// <summary>
-        /// Compares the given ratio with the project's current one.
+        /// Compares the given ratio with the project's current one; false when there is none.
         /// </summary>
         public bool IsRatioEquals(AspectRatioModel destRatioModel)
         {
-            return CurrentAspectRatio().Equals(destRatioModel);
+            return IsRatioEquals(CurrentAspectRatio(), destRatioModel);
         }
 
         /// <summary>

@@ -132,16 +132,16 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
         #region Create
         /// <summary>
         /// Finds the insert index for a new clip as the index of the first clip that starts after
-        /// startTime. The search always uses "AudioTrack0", whatever track the clip is added to.
+        /// startTime on the track the clip is added to.
         /// </summary>
-        private int GetIndexByStartTime(int startTime)
+        private int GetIndexByStartTime(int startTime, string trackId)
         {
-            var segments = GetSegments("AudioTrack0");
+            var segments = GetSegments(trackId);
             
             // If no clip starts later, the new clip goes at the end of the list.
             var index = segments.Count;//默认在末尾
 
-            DbHelper.AudioContext.Sort("AudioTrack0");
+            DbHelper.AudioContext.Sort(trackId);
             foreach (var clipContent in segments)
             {
                 // A clip starting exactly at startTime does not count as later, so the new clip is
@@ -579,7 +579,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
         {
             // The index is computed before the clip is created, so the new clip is not yet in the
             // list it is placed into.
-            var index = GetIndexByStartTime(startTime);
+            var index = GetIndexByStartTime(startTime, trackId);
 
             var duration2 = duration;
             // Clips shorter than the minimum frame count are rejected, and the caller gets null
@@ -1223,8 +1223,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
             newIn = int.Parse(audioClipContent.In);
             newOut = int.Parse(audioClipContent.Out);
 
-            // Extending right is capped at the material length at the current speed. For example,
-            // fpsLength 1000 at speed 2 allows at most 500.
+            // Extending right is capped where Out reaches the end of the material at the current
+            // speed. For example, fpsLength 1000 at speed 2 allows Out up to 499.
             if (changed > 0)
             {
                 var newDuration = audioClipContent.Duration + changed;
@@ -1233,9 +1233,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
                 {
                     maxTime = trackLogic.GetMaxTime();
                 }
-                if (newDuration > totalDuration)
+                if (newDuration > totalDuration - newIn)
                 {
-                    newDuration = totalDuration;
+                    newDuration = totalDuration - newIn;
                 }
 
                 newOut = newIn + TimeConverter.GetOut(newDuration);

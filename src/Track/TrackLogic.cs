@@ -122,8 +122,12 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             for (int i = index; i < audios.Count; i++)
             {
                 TrackContent track = audios[i];
-                // This uses the same inclusive overlap test as CalcAudioPlusAdd. Locked tracks are
-                // not skipped here.
+                // This uses the same inclusive overlap test as CalcAudioPlusAdd, and skips locked
+                // tracks as it does.
+                if (track.IsLocked)
+                {
+                    continue;
+                }
                 bool find = GetAudioSegments(track.ID).Any(s => !(s.BeginTime < beginTime || s.EndTime > endTime) || !(s.BeginTime > beginTime || s.EndTime < beginTime) || !(s.BeginTime > endTime || s.EndTime < endTime) || (s.BeginTime <= beginTime && s.EndTime >= endTime));
                 if (!find)
                 {
@@ -139,9 +143,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             }
             // When nothing is free, this returns the next track id while fewer than two tracks
             // exist. Otherwise it keeps the drop target, and the duration step then shortens the
-            // clip to fit.
+            // clip to fit; a locked drop target fails the add.
             newTrackId = audios.Count < 2 ? $"{AudioTrack}{audios.Count}" : trackId;
-            return true;
+            return !audios.Where(t => t.IsLocked).Select(t => t.ID).Contains(newTrackId);
         }
 
         private bool CalcAudioDragAddDuration(string trackId, int beginTime, int duration, out int newDuration)
@@ -203,11 +207,16 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             int id = trackId.GetAudioTrackID();
             var audioTracks = GetAllAudioTrack();
             // The clip's own segment is removed first so that it does not block its own new
-            // position. A track is taken when nothing covers beginTime, and trimRight then
-            // shortens the clip if it runs into the next segment. trimRight is zero or negative.
+            // position. A track is taken when it is unlocked and nothing covers beginTime, and
+            // trimRight then shortens the clip if it runs into the next segment. trimRight is
+            // zero or negative.
             for (int i = id; i < audioTracks.Count; i++)
             {
                 var audioTrack = audioTracks[i];
+                if (audioTrack.IsLocked)
+                {
+                    continue;
+                }
                 var segments = GetAudioSegments(audioTrack.ID).ToList();
                 if (audioTrack.ID == clipContent.TrackID)
                 {
@@ -260,10 +269,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
         public TrackContent AddAudioTrack()
         {
             var count = DbHelper.AudioTrackContext.Count;
-            // New audio tracks stop once more than two exist, so this caps the count at three,
-            // above GetAudioTrackMaxCount. The new track's level equals its index, and its id is
-            // "AudioTrack<count>".
-            if (count > 2)
+            // New audio tracks stop at GetAudioTrackMaxCount. The new track's level equals its
+            // index, and its id is "AudioTrack<count>".
+            if (count >= GetAudioTrackMaxCount())
             {
                 return null;
             }
@@ -548,7 +556,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
         /// <returns></returns>
         public bool CalcAttachPlusAdd(int beginTime, int duration, string trackId, string[] selectedIds, out string newTrackId, out int newDuration)
         {
-            newTrackId = trackId;
+            newTrackId = string.Empty;
             newDuration = duration;
             var list = GetAllVideoTrack();
             // Attach tracks exclude the main track "Track1".
@@ -591,9 +599,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             }
 
             var lockedVideoTrackIds = GetAllVideoTrack().Where(s => s.IsLocked).Select(s => s.ID);
-            // newTrackId starts as the caller's trackId, so this fallback runs only when the
-            // caller passed an empty id. A non-empty id falls through and is sized on that same
-            // track.
+            // No unlocked attach track was free at beginTime, so a track is picked here.
             if (string.IsNullOrEmpty(newTrackId))
             {
                 // Eight attach tracks plus Track1 is the nine-track limit, so no new track can be
@@ -931,7 +937,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
                         {
                             clipFps = minClipDurationFPS;
                         }
-                        calcInFrame = TimeConverter.GetFPSLength(outFrame1 - inFrame1) - clipFps;
+                        calcInFrame = inFrame1 + TimeConverter.GetFPSLength(outFrame1 - inFrame1) - clipFps;
                     }
                     else
                     {

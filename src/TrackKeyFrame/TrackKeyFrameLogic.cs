@@ -81,7 +81,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.TrackKeyFrame
 
             // 如果在关键帧集合(旧)里面已经存在,但是在关键帧集合(新)里面不存在,则删除
             clipContent.KeyFrameBaseEntities.RemoveAll(s => newKeyFrameBaseEntities.All(o =>
-                o.FrameOffsetFromBegin != s.FrameOffsetFromBegin && o.KeyFrameType == s.KeyFrameType));
+                o.FrameOffsetFromBegin != s.FrameOffsetFromBegin || o.KeyFrameType != s.KeyFrameType));
             // The track list is rebuilt from every clip, so any clip change forces a full
             // recompute.
             return UpdateAllTrackTransition(clipContent.TrackID);
@@ -98,18 +98,18 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.TrackKeyFrame
                 //1 应该是只处理不存在;因为针对旧跟新的其他字段已经再clip里面处理
                 var keyFrameEntities = newClipContent.KeyFrameBaseEntities.Where(s =>
                     oldClipContent.KeyFrameBaseEntities.All(o => o.FrameOffsetFromBegin != s.FrameOffsetFromBegin
-                                                                 && o.KeyFrameType == s.KeyFrameType)).ToList();
-                // Only keyframes at offsets absent from the old clip are added; changed values at
-                // existing offsets are not merged here.
+                                                                 || o.KeyFrameType != s.KeyFrameType)).ToList();
+                // Only keyframes whose offset and type no old keyframe has are added; changed
+                // values at existing offsets are not merged here.
                 if (keyFrameEntities.Any())
                 {
                     oldClipContent.KeyFrameBaseEntities.AddRange(keyFrameEntities);
                 }
 
-                // The removal uses the same predicate as the add, so its result depends on the old
-                // and new lists together.
+                // The removal uses the same test the other way round: old keyframes that no new
+                // keyframe matches by offset and type are removed.
                 oldClipContent.KeyFrameBaseEntities.RemoveAll(s => newClipContent.KeyFrameBaseEntities.All(o =>
-                    o.FrameOffsetFromBegin != s.FrameOffsetFromBegin && o.KeyFrameType == s.KeyFrameType));
+                    o.FrameOffsetFromBegin != s.FrameOffsetFromBegin || o.KeyFrameType != s.KeyFrameType));
             }
 
             // Always returns null, unlike the other update methods, so callers get no command
@@ -147,9 +147,10 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.TrackKeyFrame
 
             foreach (var clipContent in clipContents)
             {
-                // Sorting by offset makes index 0 the first keyframe and the last index the final
-                // keyframe in the clip.
+                // Only custom animation keyframes, sorted by offset, so index 0 is the first of
+                // them and the last index the final one in the clip.
                 var oldKeyFrameBaseEntities = clipContent.KeyFrameBaseEntities
+                    .Where(s => s.KeyFrameType == KeyFrameType.CustomAnimation)
                     .OrderBy(s => s.FrameOffsetFromBegin).ToList();
                 var oldKeyFrameBaseEntitiesCount = oldKeyFrameBaseEntities.Count;
                 for (var i = 0; i < oldKeyFrameBaseEntitiesCount; i++)

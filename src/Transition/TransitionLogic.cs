@@ -386,8 +386,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition
                         // The left clip would keep fewer than three frames. The time is shortened
                         // one step only when the right clip has more than three frames beyond the
                         // minimum transition. The recursion stops at defaultMinDuration, because
-                        // GetPreTransitionTime never goes below it.
-                        if (nextDuration - minDur > minTranduration)
+                        // GetPreTransitionTime never goes below it: there the check fails.
+                        if (tranTime > defaultMinDuration && nextDuration - minDur > minTranduration)
                         {
                             tranTime = GetPreTransitionTime(tranTime);
                             result = CanApplyTransionType(context, preItem, nextItem,

@@ -30,6 +30,7 @@ namespace MovieMaker.Tests
             project.AspectRatio = null;
             var ratio = new AspectRatioModel { RatioX = 9, RatioY = 16 };
 
+            Assert.False(new AspectRatioLogic().IsRatioEquals(ratio));
             Assert.True(new AspectRatioLogic().SetAspectRatio(ratio));
             Assert.Same(ratio, project.AspectRatio);
         }

@@ -83,6 +83,9 @@ namespace MovieMaker.Tests
             var command = logic.UpdateBeginEndTime(first, 0, 69);
             Assert.Equal((0, 1), (first.Index, second.Index));
             Assert.Equal(MovieCommand.CmdType_Audio_Alter, Assert.Single(command).Command);
+
+            logic.TrimAudio(first, 0, 1000);
+            Assert.Equal(("10", "499", 489), (first.In, first.Out, first.EndTime));
         }
 
         [Fact]

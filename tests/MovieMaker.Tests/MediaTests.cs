@@ -99,7 +99,8 @@ namespace MovieMaker.Tests
 
             logic.UpdateBeginEndTime(second, 0, 49);
             var command = logic.Move(first, 1, 50, 149);
-            Assert.Contains(command, a => a.Command == MovieCommand.AlterContent);
+            var alter = (MediaAlterContent)command.First(a => a.Command == MovieCommand.AlterContent).Content;
+            Assert.Equal(ClipContentType.Video.ToString(), alter.ClipType);
             Assert.Equal(new[] { second, first }, logic.FindAllMediaClip("Track1"));
             Assert.Equal((0, 1), (second.Index, first.Index));
         }

@@ -45,10 +45,12 @@ namespace MovieMaker.Tests
             var (bubble, bubbleCommand) = logic.AddClipByMaterial(Text(), Bubble(), 0, 50, "Track3", null);
             Assert.Equal(new[] { typeof(StickerTextAddContent), typeof(TextWatermarkAddFilter), typeof(StickerTextResizeAdd) }, bubbleCommand.Select(a => a.Content.GetType()));
             Assert.Equal("qimage", ((StickerTextAddContent)bubbleCommand[0].Content).MltService);
+            Assert.Equal("qimage", ((StickerTextAlterContent)StickerTextAlterContent.ToCommandObject(bubble, 1).Single().Content).MltService);
 
             var (template, templateCommand) = logic.AddClipByMaterial(Text(TextConstant._TextTemplate, MediaType.Videos), null, 0, 50, "Track4", null);
             Assert.Equal(new[] { typeof(TemplateTextAddContent), typeof(TextWatermarkAddFilter), typeof(TemplateTextResizeAdd) }, templateCommand.Select(a => a.Content.GetType()));
             Assert.Equal("1", ((TextWatermarkAddFilter)templateCommand[1].Content).Property["isInvert"]);
+            Assert.Equal("qtext", ((TemplateTextAlterContent)TemplateTextAlterContent.ToCommandObject(template, 1).Single().Content).MltService);
 
             var (video, videoCommand) = logic.AddClipByMaterial(Text("VideoText", MediaType.Videos), null, 0, 50, "Track5", null);
             Assert.Equal("/texts/title.mov", video.VideoResource);

@@ -33,7 +33,9 @@ namespace MovieMaker.Tests
             Assert.Equal(new[] { MovieCommand.AddAnimationQueue, MovieCommand.AddVideo_ResizeTransformFilter }, command.Select(a => a.Command));
             Assert.Same(clip, logic.FindClip(clip.ID));
 
-            logic.EditLocationScale(clip, new ResizeEditPropertiesModel(), new ResizeEditPropertiesModel { Scale_X = 0.5, Scale_Y = 0.5, Rotate = 90 });
+            var added = (AnimationResizeAdd)command.Last().Content;
+            var altered = (AnimationResizeAlter)logic.EditLocationScale(clip, new ResizeEditPropertiesModel(), new ResizeEditPropertiesModel { Scale_X = 0.5, Scale_Y = 0.5, Rotate = 90 }).Single().Content;
+            Assert.Equal((altered.ClipType, altered.Property["clipType"]), (added.ClipType, added.Property["clipType"]));
             Assert.Equal(16.0 / 9, (double)clip.EffectIds[0].Property["scale.x"], 6);
             var copy = logic.AddClipByMaterial(clip, 300, 50, "Track3").Item1;
             Assert.Equal("90", copy.EffectIds[0].Property["transition.fix_rotate_x"]);

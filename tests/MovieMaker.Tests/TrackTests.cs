@@ -35,11 +35,11 @@ namespace MovieMaker.Tests
             logic.Delete(logic.GetTrackContentByTrackId("Track9"));
             Assert.True(logic.CanAddTrack());
 
-            Assert.Equal(new[] { "AudioTrack0", "AudioTrack1", "AudioTrack2" }, Enumerable.Range(0, 3).Select(_ => logic.AddAudioTrack().ID));
+            Assert.Equal(new[] { "AudioTrack0", "AudioTrack1" }, Enumerable.Range(0, 2).Select(_ => logic.AddAudioTrack().ID));
             Assert.Null(logic.AddAudioTrack());
-            var removed = logic.GetTrackContentByTrackId("AudioTrack2");
+            var removed = logic.GetTrackContentByTrackId("AudioTrack1");
             logic.DeleteAudioTrack(removed);
-            Assert.Equal(2, logic.GetAudioTrackCount());
+            Assert.Equal(1, logic.GetAudioTrackCount());
             logic.AddAudioTrack(removed);
             Assert.Equal(("Track4", "AudioTrack1", "Track5"), (logic.GetVideoTrackId(4), logic.GetAudioTrackId(1), TrackLogic.GetTextTrackId(5)));
         }
@@ -75,13 +75,12 @@ namespace MovieMaker.Tests
 
             logic.AddAudioTrack();
             logic.AddAudioTrack();
-            logic.AddAudioTrack();
-            var audioTrack = logic.GetTrackContentByTrackId("AudioTrack1");
+            var audioTrack = logic.GetTrackContentByTrackId("AudioTrack0");
             logic.DeleteAudioTrack(audioTrack);
-            Assert.Equal(new[] { "AudioTrack0", "AudioTrack1" }, logic.GetAllAudioTrack().Select(t => t.ID));
+            Assert.Equal(new[] { "AudioTrack0" }, logic.GetAllAudioTrack().Select(t => t.ID));
             logic.AddAudioTrack(audioTrack);
-            Assert.Equal(new[] { "AudioTrack0", "AudioTrack1", "AudioTrack2" }, logic.GetAllAudioTrack().Select(t => t.ID));
-            Assert.Same(audioTrack, logic.GetTrackContentByTrackId("AudioTrack1"));
+            Assert.Equal(new[] { "AudioTrack0", "AudioTrack1" }, logic.GetAllAudioTrack().Select(t => t.ID));
+            Assert.Same(audioTrack, logic.GetTrackContentByTrackId("AudioTrack0"));
         }
 
         [Fact]
@@ -127,7 +126,11 @@ namespace MovieMaker.Tests
             Audio(200, 100);
             Assert.True(logic.CalcAudioDragAdd(150, 100, "AudioTrack0", out trackId, out int duration));
             Assert.Equal(("AudioTrack1", 100), (trackId, duration));
+            Assert.True(logic.CalcAudioDragAdd(400, 100, "AudioTrack0", out trackId, out _));
+            Assert.Equal("AudioTrack1", trackId);
             Audio(200, 100, "AudioTrack1");
+            Assert.False(logic.CalcAudioDragAdd(150, 100, "AudioTrack0", out _, out _));
+            logic.GetTrackContentByTrackId("AudioTrack0").IsLocked = false;
             Assert.True(logic.CalcAudioDragAdd(150, 100, "AudioTrack0", out trackId, out duration));
             Assert.Equal(("AudioTrack0", 50), (trackId, duration));
             Assert.False(logic.CalcAudioDragAdd(195, 100, "AudioTrack0", out _, out _));
@@ -136,6 +139,9 @@ namespace MovieMaker.Tests
             Assert.Equal((150, "AudioTrack0", -50), (begin, trackId, trimRight));
             Assert.True(logic.CalcAudioClipMove(first, 50, "AudioTrack0", out _, out trackId, out _, out _));
             Assert.Equal("AudioTrack0", trackId);
+            logic.GetTrackContentByTrackId("AudioTrack0").IsLocked = true;
+            Assert.True(logic.CalcAudioClipMove(first, 400, "AudioTrack0", out _, out trackId, out _, out _));
+            Assert.Equal("AudioTrack1", trackId);
         }
 
         [Fact]
@@ -158,7 +164,7 @@ namespace MovieMaker.Tests
             Assert.True(logic.CalcAttachPlusAdd(50, 100, "", new string[0], out trackId, out duration));
             Assert.Equal(("Track4", 100), (trackId, duration));
             logic.GetTrackContentByTrackId("Track4").IsLocked = true;
-            Assert.True(logic.CalcAttachPlusAdd(50, 100, "", new string[0], out trackId, out _));
+            Assert.True(logic.CalcAttachPlusAdd(50, 100, "Track2", new string[0], out trackId, out _));
             Assert.Equal("Track5", trackId);
 
             Assert.True(logic.CalcAttachClipMove(clip, 20, "Track2", false, out _, out trackId, out _, out _));
@@ -219,6 +225,9 @@ namespace MovieMaker.Tests
             Assert.Equal(-178, right);
             Assert.True(logic.CanTrim(picture, 125, -20, 0, out int left, out _));
             Assert.Equal(-20, left);
+            picture.In = "10";
+            Assert.True(logic.CanTrim(picture, 125, -30, 0, out left, out _));
+            Assert.Equal(-30, left);
         }
     }
 }

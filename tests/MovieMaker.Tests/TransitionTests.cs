@@ -68,6 +68,10 @@ namespace MovieMaker.Tests
             Assert.False(logic.CanApplyTransionType("Track1", 2.0, TransitionType.From, a.ID, b.ID));
             Assert.Null(logic.AddTransition(Dissolve(), 2.0, TransitionType.From, a.ID, b.ID));
             Assert.Null(logic.AddTransition(Dissolve(), 1.0, TransitionType.To, a.ID, "missing"));
+
+            var c = TestProject.AddMedia(TestProject.Video(9), 46);
+            var d = TestProject.AddMedia(TestProject.Video(100), 55);
+            Assert.Null(logic.AddTransition(Dissolve(), 0.3, TransitionType.To, c.ID, d.ID));
         }
 
         [Fact]

@@ -114,7 +114,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Animation.Cmd
 		public string TrackID { get; set; }
 
 		[DataMember]
-		public string ClipType { get; set; } = ClipContentType.VIDEOClip.ToString();
+		public string ClipType { get; set; } = ClipContentType.动画.ToString();
 
 		[DataMember]
 		public string Action = BatchCommandType.AnimationResizeAdd.ToString();
@@ -150,7 +150,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Animation.Cmd
 				content.Property[item.Key] = item.Value;
 			}
 
-			content.Property["clipType"] = ClipContentType.VIDEOClip.ToString();
+			content.Property["clipType"] = ClipContentType.动画.ToString();
 			action.Add(new JsonActionBase(MovieCommand.AddVideo_ResizeTransformFilter, content));
 
 			return action;

@@ -76,7 +76,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Media.Cmd
         }
         [DataMember] public int IndexNew { get; set; }
         [DataMember] public int IndexOld { get; set; }
-        [DataMember] public string ClipType { get; set; } = ClipContentType.Effect.ToString();
+        [DataMember] public string ClipType { get; set; } = ClipContentType.Video.ToString();
         [DataMember] public string Type { get; set; }
         [DataMember] public string MltService { get; set; }
         [DataMember] public string Resource { get; set; }

@@ -120,8 +120,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text.Cmd
 
         /// <summary>
         /// Builds the alter command that moves a clip from clipContent.Index (IndexOld) to
-        /// newIndex. Loop is always taken from the clip here, and MltService keeps its "avformat"
-        /// default.
+        /// newIndex. Loop is always taken from the clip here; MltService is read from the bubble
+        /// material, as in the add command.
         /// </summary>
         public static CommandModel ToCommandObject(AddClipContent clipContent, int newIndex)
         {
@@ -144,7 +144,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text.Cmd
                 In = clipContent.In,
                 Out = clipContent.Out,
                 Title = clipContent.Title,
-                TrackID = clipContent.TrackID
+                TrackID = clipContent.TrackID,
+                MltService = clipContent.BubbleMaterial.EffectJson["mlt_service"]
             };
             cmdObject.Add(MovieCommand.RedundancyAlterClipAction, content);
             return cmdObject;

@@ -117,9 +117,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text.Cmd
         public string Action = BatchCommandType.RedundancyAlterClip.ToString();
 
         /// <summary>
-        /// Alter command moving the clip from clipContent.Index to newIndex. MltService keeps
-        /// "avformat" here even though the add command reads it from EffectJson. A missing item
-        /// returns an empty command without logging.
+        /// Alter command moving the clip from clipContent.Index to newIndex. MltService is read
+        /// from EffectJson, as in the add command. A missing item returns an empty command without
+        /// logging.
         /// </summary>
         public static CommandModel ToCommandObject(AddClipContent clipContent, int newIndex)
         {
@@ -140,7 +140,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text.Cmd
                 Out = clipContent.Out,
                 Title = clipContent.Title,
                 TrackID = clipContent.TrackID,
-                FpsLength = clipContent.RawModel.FpsLength.ToString()
+                FpsLength = clipContent.RawModel.FpsLength.ToString(),
+                MltService = clipContent.RawModel.EffectJson["mlt_service"]
             };
             cmdObject.Add(MovieCommand.RedundancyAlterClipAction, content);
             return cmdObject;

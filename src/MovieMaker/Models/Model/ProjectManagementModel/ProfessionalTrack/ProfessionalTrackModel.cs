@@ -15,7 +15,7 @@ namespace MovieMaker.Models.Model.ProjectManagementModel.ProfessionalTrack
         public List<TrackContent> VideoTracks { get; set; } = new List<TrackContent>();
 
         /// <summary>
-        /// Audio tracks "AudioTrack0".."AudioTrack2".
+        /// Audio tracks "AudioTrack0" and "AudioTrack1".
         /// </summary>
         public List<TrackContent> AudioTracks { get; set; } = new List<TrackContent>();
 
