@@ -25,7 +25,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J13_AddAudio_FromMaterialWithItsFilters_AndDeleteIt()
+        public void AddAudio_FromMaterialWithItsFilters_AndDeleteIt()
         {
             TestProject.Open();
             var logic = new AudioLogic();
@@ -44,7 +44,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J13_AddAudio_TooShort_GivesNull_AndAClipIsAddedAsItIs()
+        public void AddAudio_TooShort_GivesNull_AndAClipIsAddedAsItIs()
         {
             TestProject.Open();
             var logic = new AudioLogic();
@@ -59,7 +59,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J14_TrimMoveAndRetime_KeepTheTrackInOrder()
+        public void TrimMoveAndRetime_KeepTheTrackInOrder()
         {
             TestProject.Open();
             var logic = new AudioLogic();
@@ -89,7 +89,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J15_VolumeAndFades_AreRebuiltAndReadBack()
+        public void VolumeAndFades_AreRebuiltAndReadBack()
         {
             TestProject.Open();
             var logic = new AudioLogic();
@@ -114,7 +114,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J16_Speed_ChangesLengthAndResource_AndPushesLaterClips()
+        public void Speed_ChangesLengthAndResource_AndPushesLaterClips()
         {
             TestProject.Open();
             var logic = new AudioLogic();

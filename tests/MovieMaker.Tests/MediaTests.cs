@@ -23,7 +23,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J1_AddByMaterial_PlacesTheClip_WithItsResizeFilter_AndPlacesTheNextAfterIt()
+        public void AddByMaterial_PlacesTheClip_WithItsResizeFilter_AndPlacesTheNextAfterIt()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -40,7 +40,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J1_SpeedReversePictureAndCopiedEffects_SetResourceServiceAndFilters()
+        public void SpeedReversePictureAndCopiedEffects_SetResourceServiceAndFilters()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -65,7 +65,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J2_DeleteClip_RemovesItWithItsFilters_AndClosesTheMainTrackGap()
+        public void DeleteClip_RemovesItWithItsFilters_AndClosesTheMainTrackGap()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -86,7 +86,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J3_MoveAndRetime_UpdateTheClipAndItsPlace()
+        public void MoveAndRetime_UpdateTheClipAndItsPlace()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -106,7 +106,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J4_Trim_KeepsWithinTheMaterial_AndTheMinimumLength()
+        public void Trim_KeepsWithinTheMaterial_AndTheMinimumLength()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -131,7 +131,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J5_Speed_RetimesTheClip_AndPushesTheNextOne()
+        public void Speed_RetimesTheClip_AndPushesTheNextOne()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -155,7 +155,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J6_Colour_ReplacesThePiceqFilter_AndNeutralRemovesIt()
+        public void Colour_ReplacesThePiceqFilter_AndNeutralRemovesIt()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -173,7 +173,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J7_Lut_AddsAltersAndNoneRemoves()
+        public void Lut_AddsAltersAndNoneRemoves()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -191,7 +191,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J7_MovedClip_SendsItsLutWithItsNewIndex()
+        public void MovedClip_SendsItsLutWithItsNewIndex()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -207,7 +207,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J8_Crop_ReplacesTheEarlierCrop_AndDeleteRemovesIt()
+        public void Crop_ReplacesTheEarlierCrop_AndDeleteRemovesIt()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -224,7 +224,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J9_Sound_BuildsGainAndFades_AndMuteDropsThem()
+        public void Sound_BuildsGainAndFades_AndMuteDropsThem()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -245,7 +245,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J10_EffectsFiltersAndMotions_AreAddedAndDeleted_OpeningTimedFromIn()
+        public void EffectsFiltersAndMotions_AreAddedAndDeleted_OpeningTimedFromIn()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -271,7 +271,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J11_LocationScale_IsRaisedToTheMinimum_AndAnimationsAreAddedAsEffects()
+        public void LocationScale_IsRaisedToTheMinimum_AndAnimationsAreAddedAsEffects()
         {
             var project = TestProject.Open();
             project.AspectRatio.RatioX = 9;
@@ -294,7 +294,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J12_Placeholder_IsAddedAlteredAndDeletedWithTheTimeline()
+        public void Placeholder_IsAddedAlteredAndDeletedWithTheTimeline()
         {
             TestProject.Open();
             var logic = new MediaLogic();
@@ -317,7 +317,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J12_ClipCoveringAFrame_IsFoundBeforeThePlaceholder()
+        public void ClipCoveringAFrame_IsFoundBeforeThePlaceholder()
         {
             TestProject.Open();
             var logic = new MediaLogic();

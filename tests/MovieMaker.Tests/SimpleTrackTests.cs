@@ -25,7 +25,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J31_AnimationClips_AreAddedTrimmedMovedAndDeleted()
+        public void AnimationClips_AreAddedTrimmedMovedAndDeleted()
         {
             var log = Open();
             var logic = new AnimationLogic();
@@ -65,7 +65,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J32_TrackUtil_MakesTracksAndTrackTransitions()
+        public void TrackUtil_MakesTracksAndTrackTransitions()
         {
             var util = new TrackUtil();
 

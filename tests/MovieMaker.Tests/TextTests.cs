@@ -31,7 +31,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J17_EachKindOfText_SendsItsOwnCommands()
+        public void EachKindOfText_SendsItsOwnCommands()
         {
             TestProject.Open();
             var logic = new TextLogic();
@@ -65,7 +65,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J18_TrimMoveRetimeAndTrack_KeepTheTextLengthInStep()
+        public void TrimMoveRetimeAndTrack_KeepTheTextLengthInStep()
         {
             TestProject.Open();
             var logic = new TextLogic();
@@ -94,7 +94,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J18_TextMovedToAnotherTrack_TakesItsResizeFilterAlong()
+        public void TextMovedToAnotherTrack_TakesItsResizeFilterAlong()
         {
             TestProject.Open();
             var logic = new TextLogic();
@@ -107,7 +107,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J19_PositionAndBackgrounds_UpdateTheResizeFilter()
+        public void PositionAndBackgrounds_UpdateTheResizeFilter()
         {
             TestProject.Open();
             var logic = new TextLogic();

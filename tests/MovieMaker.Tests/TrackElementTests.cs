@@ -23,7 +23,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J20_AnimationClips_AreAddedCopiedTrimmedMovedAndScaled()
+        public void AnimationClips_AreAddedCopiedTrimmedMovedAndScaled()
         {
             TestProject.Open();
             var logic = new AnimationLogic();
@@ -59,7 +59,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J21_TrackEffect_IsTimedToItsMaterial_AndIsTrimmedAlteredAndDeleted()
+        public void TrackEffect_IsTimedToItsMaterial_AndIsTrimmedAlteredAndDeleted()
         {
             TestProject.Open();
             var logic = new EffectLogic();
@@ -90,7 +90,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J22_TrackFilter_IsAddedTrimmedAlteredAndDeleted()
+        public void TrackFilter_IsAddedTrimmedAlteredAndDeleted()
         {
             TestProject.Open();
             var logic = new FilterLogic();
@@ -110,7 +110,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J23_TrackMotion_IsAddedTrimmedAlteredAndDeleted()
+        public void TrackMotion_IsAddedTrimmedAlteredAndDeleted()
         {
             TestProject.Open();
             var logic = new MotionLogic();

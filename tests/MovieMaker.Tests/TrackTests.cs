@@ -19,7 +19,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J25_VideoAndAudioTracks_AreAddedCountedFoundAndDeleted()
+        public void VideoAndAudioTracks_AreAddedCountedFoundAndDeleted()
         {
             TestProject.Open();
             var logic = new TrackLogic();
@@ -45,7 +45,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J25_DeletedTrack_TracksAboveMoveDown_AndMoveUpAgainWhenItIsPutBack()
+        public void DeletedTrack_TracksAboveMoveDown_AndMoveUpAgainWhenItIsPutBack()
         {
             TestProject.Open();
             var logic = new TrackLogic();
@@ -84,7 +84,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J25_Lookups_FindSegmentsByTrackTimeAndId()
+        public void Lookups_FindSegmentsByTrackTimeAndId()
         {
             TestProject.Open();
             var logic = new TrackLogic();
@@ -108,7 +108,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J26_AudioAdd_TakesTheFirstFreeUnlockedTrack_OrANewOne()
+        public void AudioAdd_TakesTheFirstFreeUnlockedTrack_OrANewOne()
         {
             TestProject.Open();
             var logic = new TrackLogic();
@@ -145,7 +145,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J26_AttachAddAndMove_LandOnTheTargetTrackWhenFree()
+        public void AttachAddAndMove_LandOnTheTargetTrackWhenFree()
         {
             TestProject.Open();
             var logic = new TrackLogic();
@@ -175,7 +175,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J27_TrimAndSplitChecks_KeepTheMinimumAndTheNeighbours()
+        public void TrimAndSplitChecks_KeepTheMinimumAndTheNeighbours()
         {
             TestProject.Open();
             var logic = new TrackLogic();
@@ -210,7 +210,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J27_VideoClipRules_CountTheTransitionFrames_AndPicturesExtendLeft()
+        public void VideoClipRules_CountTheTransitionFrames_AndPicturesExtendLeft()
         {
             TestProject.Open();
             var logic = new TrackLogic();

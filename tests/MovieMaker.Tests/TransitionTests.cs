@@ -23,7 +23,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J24_Transition_FitsBetweenTwoClips_AndIsFoundEditedAndDeleted()
+        public void Transition_FitsBetweenTwoClips_AndIsFoundEditedAndDeleted()
         {
             TestProject.Open();
             var logic = new TransitionLogic();
@@ -56,7 +56,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J24_TooLongForItsClips_IsShortenedOrRefused()
+        public void TooLongForItsClips_IsShortenedOrRefused()
         {
             TestProject.Open();
             var logic = new TransitionLogic();
@@ -75,7 +75,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J24_CanMoveTransition_RetriesFromTheStoredTypeAndTime()
+        public void CanMoveTransition_RetriesFromTheStoredTypeAndTime()
         {
             TestProject.Open();
             var logic = new TransitionLogic();
@@ -90,7 +90,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J24_ThumbImage_IsRebasedOntoTheConfigPath_WhenMissing()
+        public void ThumbImage_IsRebasedOntoTheConfigPath_WhenMissing()
         {
             var logic = new TransitionLogic();
             var material = Dissolve();
@@ -102,7 +102,7 @@ namespace MovieMaker.Tests
         }
 
         [Fact]
-        public void J28_KeyFrames_AreAddedDeleted_AndSpreadOnTheTrack()
+        public void KeyFrames_AreAddedDeleted_AndSpreadOnTheTrack()
         {
             TestProject.Open();
             var logic = new TrackKeyFrameLogic();
