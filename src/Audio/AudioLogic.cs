@@ -684,12 +684,12 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
             var command = new CommandModel();
             if (leftChanged != 0)
             {               
-                command.Combine(Trim(audioClipContent, 0, leftChanged));
+                command.Combine(Trim(audioClipContent, (int)TrimClipAlignment.LEFT, leftChanged));
             }
 
             if (rightChanged != 0)
             {              
-                command.Combine(Trim(audioClipContent, 1, rightChanged));
+                command.Combine(Trim(audioClipContent, (int)TrimClipAlignment.RIGHT, rightChanged));
             }
 
             UpdateClipContentSource(audioClipContent);
@@ -1147,7 +1147,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
             var newIn = 0;
             var newOut = 0;
 
-            if (alignment == 0) //如果从左边
+            if (alignment == (int)TrimClipAlignment.LEFT) //如果从左边
             {
                 TrimLeft(audioClipContent, changed, out newIn, out newOut);
                 var durationTemp = newOut - newIn;

@@ -201,10 +201,10 @@ public class EffectLogic : BaseLogic, IDisposable
     {
         switch (alignment)
         {
-            case 0:
+            case (int)TrimClipAlignment.LEFT:
                 TrimSizeLeft(filterContent, change);
                 break;
-            case 1:
+            case (int)TrimClipAlignment.RIGHT:
                 TrimSizeRight(filterContent, change);
                 break;
         }

@@ -8,6 +8,7 @@ using MovieMaker.Infrastructure.Helpers;
 using MovieMaker.Models;
 using MovieMaker.Models.Ext;
 using MovieMaker.Models.JsonModels;
+using MovieMaker.Models.Model.EnumType;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Filter.Cmd;
 
 namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Filter;
@@ -159,10 +160,10 @@ public class FilterLogic : BaseLogic, IDisposable
     {
         switch (alignment)
         {
-            case 0:
+            case (int)TrimClipAlignment.LEFT:
                 TrimSizeLeft(filterContent, change);
                 break;
-            case 1:
+            case (int)TrimClipAlignment.RIGHT:
                 TrimSizeRight(filterContent, change);
                 break;
         }

@@ -8,6 +8,7 @@ using MovieMaker.Infrastructure.Helpers;
 using MovieMaker.Communication;
 using MovieMaker.ProjectService.ProfessionalTrack.Logic.Motion.Cmd;
 using MovieMaker.Models.Ext;
+using MovieMaker.Models.Model.EnumType;
 
 namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Motion
 {
@@ -175,10 +176,10 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Motion
         {
             switch (alignment)
             {
-                case 0:
+                case (int)TrimClipAlignment.LEFT:
                     this.TrimSizeLeft(filterContent, change);
                     break;
-                case 1:
+                case (int)TrimClipAlignment.RIGHT:
                     this.TrimSizeRight(filterContent, change);
                     break;
             }

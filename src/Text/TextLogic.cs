@@ -920,10 +920,10 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text
         {
             switch (alignment)
             {
-                case 0:
+                case (int)TrimClipAlignment.LEFT:
                     TrimSizeLeft(clipContent, change);
                     break;
-                case 1:
+                case (int)TrimClipAlignment.RIGHT:
                     TrimSizeRight(clipContent, change);
                     break;
             }

@@ -478,10 +478,10 @@ namespace MovieMaker.ProjectService.TrackOper.Logic.Animation
             // but an update command is still built.
             switch (alignment)
             {
-                case 0://0--左裁剪
+                case (int)TrimClipAlignment.LEFT://0--左裁剪
                     this.TrimSizeLeft(clipContent, change);
                     break;
-                case 1://1--右裁剪 
+                case (int)TrimClipAlignment.RIGHT://1--右裁剪 
                     this.TrimSizeRight(clipContent, change);
                     break;
             }
