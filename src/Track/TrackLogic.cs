@@ -76,7 +76,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             }
             // No unlocked audio track had room. With fewer than two tracks, the id names the next
             // track to create, so zero tracks give "AudioTrack0" and one gives "AudioTrack1".
-            if (list.Count < 2)
+            if (list.Count < GetAudioTrackMaxCount())
             {
                 newTrackId = $"{AudioTrack}{list.Count}";
             }
@@ -144,7 +144,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             // When nothing is free, this returns the next track id while fewer than two tracks
             // exist. Otherwise it keeps the drop target, and the duration step then shortens the
             // clip to fit; a locked drop target fails the add.
-            newTrackId = audios.Count < 2 ? $"{AudioTrack}{audios.Count}" : trackId;
+            newTrackId = audios.Count < GetAudioTrackMaxCount() ? $"{AudioTrack}{audios.Count}" : trackId;
             return !audios.Where(t => t.IsLocked).Select(t => t.ID).Contains(newTrackId);
         }
 
@@ -237,11 +237,11 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             }
             if (string.IsNullOrEmpty(newTrackId))
             {
-                newTrackId = audioTracks.Count < 2 ? $"{AudioTrack}{audioTracks.Count}" : trackId;
+                newTrackId = audioTracks.Count < GetAudioTrackMaxCount() ? $"{AudioTrack}{audioTracks.Count}" : trackId;
                 // With both audio tracks present and no free one, the clip stays on the requested
                 // track. trimRight is still computed against the next clip there, but an overlap
                 // at beginTime is not checked.
-                if (audioTracks.Count == 2)
+                if (audioTracks.Count == GetAudioTrackMaxCount())
                 {
                     var segments = GetAudioSegments(newTrackId).ToList();
                     segments.RemoveAll(t => t.ID == clipContent.ID);
@@ -310,8 +310,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
 
         public bool CanAddTrack()
         {
-            // This limits video tracks to nine, matching GetMaterialTrackMaxCount.
-            return DbHelper.TrackContext.Count < 9;
+            return DbHelper.TrackContext.Count < GetMaterialTrackMaxCount();
         }
 
         public ContentBase FindClip(string id, string trackId)
@@ -580,7 +579,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
                     if (segment != null && endTime >= segment.BeginTime)
                     {
                         //会压素材走后续逻辑
-                        if (trackContent.Level != 9)
+                        if (trackContent.Level != GetMaterialTrackMaxCount())
                         {
                             continue;
                         }
@@ -620,7 +619,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
                     }
                     else
                     {
-                        newTrackId = $"{AttachTrackName}{9}";
+                        newTrackId = $"{AttachTrackName}{GetMaterialTrackMaxCount()}";
                     }
                 }
                 else
