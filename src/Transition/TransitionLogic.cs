@@ -463,7 +463,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition
                 case TransitionType.Transition:
                     // Example: 1.0 s is 25 frames. The integer half 12 goes to inVal and 13 to
                     // outVal.
-                    int transitionDuration = (int)(tranTime * 25);
+                    int transitionDuration = (int)(tranTime * TimeConverter.FPS);
                     inVal = transitionDuration / 2;
 
                     var max1 = int.Parse(preClipContent.Out) - int.Parse(preClipContent.In) + 1;
@@ -479,7 +479,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition
                 case TransitionType.To:
                     // To truncates while From rounds away from zero. Example: 0.3 s is 7.5 frames,
                     // which gives 7 for To and 8 for From.
-                    inVal = (int)(tranTime * 25);
+                    inVal = (int)(tranTime * TimeConverter.FPS);
 
                     var max = int.Parse(preClipContent.Out) - int.Parse(preClipContent.In) + 1;
                     if (inVal > max)
@@ -487,7 +487,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition
                     break;
 
                 case TransitionType.From:
-                    outVal = (int)Math.Round(tranTime * 25, MidpointRounding.AwayFromZero);
+                    outVal = (int)Math.Round(tranTime * TimeConverter.FPS, MidpointRounding.AwayFromZero);
 
                     var max3 = int.Parse(nextClipContent.Out) - int.Parse(nextClipContent.In) + 1;
                     if (outVal > max3)
