@@ -225,7 +225,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Motion
             int right = filterContent.EndTime + change;
             // The end never moves before minLimt, so shrinking past the minimum stops at the
             // minimum length.
-            filterContent.EndTime = (int)Math.Max(right, minLimt);
+            filterContent.EndTime = Math.Max(right, minLimt);
         }
         #endregion
     }

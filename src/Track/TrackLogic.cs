@@ -844,14 +844,14 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             if (DbHelper != null)
             {
                 var allContents = new List<ContentBase>();
-                allContents.AddRange(((SegmentsBase)DbHelper.MediaContext).GetSegments<AddClipContent>(""));
-                allContents.AddRange(((SegmentsBase)DbHelper.TextContext).GetSegments<AddClipContent>(""));
-                allContents.AddRange(((SegmentsBase)DbHelper.AnimationContext).GetSegments<AddClipContent>(""));
-                allContents.AddRange(((SegmentsBase)DbHelper.FilterContext).GetSegments<AddFilterContent>(""));
-                allContents.AddRange(((SegmentsBase)DbHelper.EffectContext).GetSegments<AddFilterContent>(""));
-                allContents.AddRange(((SegmentsBase)DbHelper.MotionContext).GetSegments<AddFilterContent>(""));
+                allContents.AddRange(DbHelper.MediaContext.GetSegments<AddClipContent>(""));
+                allContents.AddRange(DbHelper.TextContext.GetSegments<AddClipContent>(""));
+                allContents.AddRange(DbHelper.AnimationContext.GetSegments<AddClipContent>(""));
+                allContents.AddRange(DbHelper.FilterContext.GetSegments<AddFilterContent>(""));
+                allContents.AddRange(DbHelper.EffectContext.GetSegments<AddFilterContent>(""));
+                allContents.AddRange(DbHelper.MotionContext.GetSegments<AddFilterContent>(""));
                 if (!withoutAudio)
-                    allContents.AddRange(((SegmentsBase)DbHelper.AudioContext).GetSegments<AddClipContent>(""));
+                    allContents.AddRange(DbHelper.AudioContext.GetSegments<AddClipContent>(""));
                 // Both ends are inclusive, so a clip ending on the frame and a clip starting on it
                 // are both returned.
                 contents.AddRange(allContents.Where((clip) => frame >= clip.BeginTime && frame <= clip.EndTime));
@@ -1127,7 +1127,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             inFrame = 0; outFrame = 0;
             if (clipContent != null)
             {
-                var segments = ((SegmentsBase)DbHelper.TransitionContext).GetSegments<TransitionContent>("");
+                var segments = DbHelper.TransitionContext.GetSegments<TransitionContent>("");
                 // The incoming transition is the one whose ClipBID is this clip, and its Out holds
                 // the frames used. The outgoing one has ClipAID equal to this clip, and its In
                 // holds the frames. Other transition types add nothing.

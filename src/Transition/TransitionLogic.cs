@@ -540,7 +540,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Transition
             if (data.TransitionType == "Video")
             {
                 transition.Title = ClipType.Video.ToString();
-                string resource = ((Dictionary<object, object>)transition.Property)["resource"].ToString();
+                string resource = transition.Property["resource"].ToString();
                 var dict = new Dictionary<object, object>
                                     {
                                         {"a_track", "0"},

@@ -61,7 +61,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Motion.Cmd
 
             // Throws InvalidCastException if Property holds any other dictionary type. Duplicate
             // keys cannot occur here, because the source is itself a dictionary.
-            foreach (var item in (Dictionary<object,object>)filterContent.Property)
+            foreach (var item in filterContent.Property)
             {
                 // The copy gives the serialized payload its own dictionary, separate from the
                 // stored content.
