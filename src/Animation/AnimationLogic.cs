@@ -247,15 +247,13 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Animation
 			// equal trackId falls through to an in-place alter.
 			if (!string.IsNullOrEmpty(in_strTrackId) && in_strTrackId != clipContent.TrackID)
 			{
-				CommandModel t1 = DeleteClip(clipContent);
-				command.Combine(t1);
+				command.Combine(DeleteClip(clipContent));
 
 				// TrackID, the clip's and its filters', must change between the delete and the add,
 				// or the add lands back on the old track.
 				clipContent.TrackID = in_strTrackId;
 				clipContent.EffectIds.ForEach(t => t.TrackID = in_strTrackId);
-				CommandModel t2 = AddClip(clipContent);
-				command.Combine(t2);
+				command.Combine(AddClip(clipContent));
 			}
 			else
 			{

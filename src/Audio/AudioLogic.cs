@@ -208,9 +208,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
         {
             var clipDuration = int.Parse(audioClipContent.Out) - int.Parse(audioClipContent.In);
 
-            int fadeIn = 0;
-            int fadeOut = clipDuration;
-            double volumn = 1;
+            int fadeIn;
+            int fadeOut;
+            double volumn;
 
             GetAudioEffect(audioClipContent.EffectIds, out fadeIn, out fadeOut, out volumn);
 
@@ -276,8 +276,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
                         volumn = Double.Parse(filterContent.Property["gain"].ToString());
                         break;
                     case "volumefadeout":
-                        var fadeOutValue = int.Parse(filterContent.Out) - int.Parse(filterContent.In) + 1;
-                        fadeOut = fadeOutValue;
+                        fadeOut = int.Parse(filterContent.Out) - int.Parse(filterContent.In) + 1;
                         break;
                 }
             }
@@ -344,9 +343,6 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
                 };
                 audioContent.EffectIds.Add(audioFilterContentVolume);
             }
-
-            var rightTemp = int.Parse(audioContent.Out);
-            var leftTemp = int.Parse(audioContent.In);
 
             // The same single-frame rule as the fade-in applies here. With fadeOut 1 the start
             // equals the end and no filter is made.
@@ -581,13 +577,12 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
             // list it is placed into.
             var index = GetIndexByStartTime(startTime, trackId);
 
-            var duration2 = duration;
             // Clips shorter than the minimum frame count are rejected, and the caller gets null
             // instead of a tuple.
-            if (duration2 < TimeConverter.GetMinFPS())
+            if (duration < TimeConverter.GetMinFPS())
                 return null;
 
-            var clipOut = clipIn + TimeConverter.GetOut(duration2);
+            var clipOut = clipIn + TimeConverter.GetOut(duration);
             var clipContent = CreateClipContent(index, startTime, materialModel, trackId, clipIn, clipOut);
             // Effects are built before the resource string changes, from the filter list passed
             // in, not from any clip.
@@ -866,7 +861,6 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
         /// </summary>
         public CommandModel ChangeAudioProperties(AddClipContent in_stClipContent, double in_dGain, int in_iFadeIn, int in_iFadeOut)
         {
-            CommandModel model = new CommandModel();
             VolumeProperty propTemp = new VolumeProperty
             {
                 Gain = in_dGain.ToString()
@@ -930,9 +924,6 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
                 };
                 audioContent.EffectIds.Add(audioFilterContentVolume);
             }
-
-            var rightTemp = int.Parse(audioContent.Out);
-            var leftTemp = int.Parse(audioContent.In);
 
             if (fadeOut != 0 && fadeOutStartTimeTemp != fadeOutEndTimeTemp)
             {
@@ -1228,11 +1219,6 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
             if (changed > 0)
             {
                 var newDuration = audioClipContent.Duration + changed;
-                var maxTime = 0;
-                using (TrackLogic trackLogic = new TrackLogic())
-                {
-                    maxTime = trackLogic.GetMaxTime();
-                }
                 if (newDuration > totalDuration - newIn)
                 {
                     newDuration = totalDuration - newIn;
