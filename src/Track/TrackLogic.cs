@@ -324,8 +324,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             }
             else
             {
-                var audios = GetAudioSegments(trackId);
-                segments = audios;
+                segments = GetAudioSegments(trackId);
             }
 
             return segments.FirstOrDefault(t => t.ID == id);
@@ -887,7 +886,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
         {
             var maxFps = maxFpsLength;
             // Pictures have no source length, so their maximum is a fixed value, 750 on the main
-            // track and 14999999 elsewhere. Videos use the speed-adjusted length passed in.
+            // track and 14999999 elsewhere. Videos use the speed-adjusted length passed in. The
+            // maximum caps the out point and the extension to the left of a picture.
             if (clipContent.RawModel.Category == MediaType.Pictures)
             {
                 if (clipContent.TrackID == "Track1")
@@ -900,16 +900,12 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
                 }
             }
 
-            // Despite its name, this is the maximum length. It caps the out point and the
-            // extension to the left of a picture.
-            var minClipDurationFPS = maxFps;
-
             var minClipFPS = ClipHelper.GetClipContentMinFPS(clipContent);
 
             //转场特殊处理-添加转场影响宽度,计算时一定要把转场宽度计算进来
             if (clipContent.RawModel.Category == MediaType.Videos || clipContent.RawModel.Category == MediaType.Pictures)
             {
-                var fpsCount = GetTransitionDuration(clipContent, out var inFrame, out var outFrame);
+                var fpsCount = GetTransitionDuration(clipContent, out _, out _);
                 // A media clip must stay long enough to hold its in and out transition frames as
                 // well as its own minimum.
                 minClipFPS += fpsCount;
@@ -932,9 +928,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
                     if (clipContent.RawModel.Category == MediaType.Pictures)
                     {
                         var clipFps = TimeConverter.GetFPSLength(calcOutFrame - calcInFrame);
-                        if (clipFps > minClipDurationFPS)
+                        if (clipFps > maxFps)
                         {
-                            clipFps = minClipDurationFPS;
+                            clipFps = maxFps;
                         }
                         calcInFrame = inFrame1 + TimeConverter.GetFPSLength(outFrame1 - inFrame1) - clipFps;
                     }
@@ -955,7 +951,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Track
             if (rightChanged != 0)
             {
                 calcOutFrame += rightChanged;
-                var maxOutFrame = TimeConverter.GetOut(minClipDurationFPS);
+                var maxOutFrame = TimeConverter.GetOut(maxFps);
                 var lenFrame = TimeConverter.GetFPSLength(calcOutFrame - calcInFrame);
                 // Only one limit is applied: exceeding the maximum wins over being too short.
                 if (calcOutFrame > maxOutFrame)
