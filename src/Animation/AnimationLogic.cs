@@ -166,18 +166,18 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Animation
 		/// 通过materialModel添加片段
 		/// </summary>
 		/// <param name="material">Model</param>
-		/// <param name="beginTtime">开始时间</param>
+		/// <param name="beginTime">开始时间</param>
 		/// <param name="duration">持续时间</param>
 		/// <param name="trackId">TrackID</param>
 		/// <returns>命令和解析的model</returns>
-		private Tuple<AddClipContent, CommandModel> Add(MaterialModel material, int beginTtime, int duration, string trackId)
+		private Tuple<AddClipContent, CommandModel> Add(MaterialModel material, int beginTime, int duration, string trackId)
 		{
 			//// 创建Model
-			AddClipContent clipContent = CreateContent(material, beginTtime, duration, trackId, new ResizeEditPropertiesModel());
+			AddClipContent clipContent = CreateContent(material, beginTime, duration, trackId, new ResizeEditPropertiesModel());
 
-			CommandModel commdand = Add(clipContent);
+			CommandModel command = Add(clipContent);
 
-			return Tuple.Create(clipContent, commdand);
+			return Tuple.Create(clipContent, command);
 		}
 		#endregion
 
@@ -280,13 +280,13 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Animation
 		/// Clip添加
 		/// </summary>
 		/// <param name="material">素材model对象</param>
-		/// <param name="beginTtime">开始时间</param>
+		/// <param name="beginTime">开始时间</param>
 		/// <param name="duration">持续时长</param>
 		/// <param name="trackId">轨道Id</param>
 		/// <returns>CommandModel</returns>
-		public Tuple<AddClipContent, CommandModel> AddClipByMaterial(MaterialModel material, int beginTtime, int duration, string trackId)
+		public Tuple<AddClipContent, CommandModel> AddClipByMaterial(MaterialModel material, int beginTime, int duration, string trackId)
 		{
-			return Add(material, beginTtime, duration, trackId);
+			return Add(material, beginTime, duration, trackId);
 		}
 
 		/// <summary>
@@ -308,9 +308,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Animation
 			//// 创建Model
 			AddClipContent newClipContent = CreateContent(material, startTime, duration, trackId, propertyModel);
 
-			CommandModel commdand = Add(newClipContent);
+			CommandModel command = Add(newClipContent);
 
-			return Tuple.Create(newClipContent, commdand);
+			return Tuple.Create(newClipContent, command);
 		}
 
 		internal List<AddClipContent> GetAnimationsSegments(string trackId = "")

@@ -210,9 +210,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
 
             int fadeIn;
             int fadeOut;
-            double volumn;
+            double volume;
 
-            GetAudioEffect(audioClipContent.EffectIds, out fadeIn, out fadeOut, out volumn);
+            GetAudioEffect(audioClipContent.EffectIds, out fadeIn, out fadeOut, out volume);
 
             // A split-off clip drops its fade-out here.
             if (isSplit)
@@ -245,7 +245,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
                 fadeOut = 0;
             }
 
-            var volumeProperty = new VolumeProperty { Gain = volumn.ToString() };
+            var volumeProperty = new VolumeProperty { Gain = volume.ToString() };
             UpdateAudioFade(audioClipContent, fadeIn, fadeOut, volumeProperty);
 
         }
@@ -255,11 +255,11 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
         /// and an empty list leaves the defaults 0, 0 and 1. If a title repeats, the last filter of
         /// that title wins.
         /// </summary>
-        public void GetAudioEffect(IList<AddFilterContent> filterContentList,out int fadeIn , out int fadeOut, out double volumn)
+        public void GetAudioEffect(IList<AddFilterContent> filterContentList,out int fadeIn , out int fadeOut, out double volume)
         {
             fadeIn = 0;
             fadeOut = 0;
-            volumn = 1;
+            volume = 1;
 
             foreach (var filterContent in filterContentList)
             {
@@ -273,7 +273,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
                     case "volume":
                         // Parse assumes the volume filter carries a "gain" property that parses as
                         // a double. A missing key or unparsable text throws.
-                        volumn = Double.Parse(filterContent.Property["gain"].ToString());
+                        volume = Double.Parse(filterContent.Property["gain"].ToString());
                         break;
                     case "volumefadeout":
                         fadeOut = int.Parse(filterContent.Out) - int.Parse(filterContent.In) + 1;
@@ -375,8 +375,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
             var clipSpeed = ClipHelper.GetSpeed(clipContent.Resource);
             if (speed < clipSpeed)
             {
-                var outPropery = GetAudioSpeedDuration(clipContent, speed, maxLength);
-                var endTime = clipContent.BeginTime + TimeConverter.GetOut(outPropery);
+                var speedDuration = GetAudioSpeedDuration(clipContent, speed, maxLength);
+                var endTime = clipContent.BeginTime + TimeConverter.GetOut(speedDuration);
 
                 var segments = GetSegments(clipContent.TrackID);
 
@@ -614,8 +614,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
 
             int fadeIn;
             int fadeOut;
-            double volumn;
-            GetAudioEffect(filterContentList, out fadeIn, out fadeOut, out volumn);
+            double volume;
+            GetAudioEffect(filterContentList, out fadeIn, out fadeOut, out volume);
             
             // A split-off piece loses its fade-in, and its fade-out is capped at the piece's own
             // length.
@@ -633,7 +633,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
                 fadeIn = 0;
             }
 
-            var volumeProperty = new VolumeProperty { Gain = volumn.ToString() };
+            var volumeProperty = new VolumeProperty { Gain = volume.ToString() };
             UpdateAudioFade(audioClipContent, fadeIn, fadeOut, volumeProperty);
         }
 
@@ -712,14 +712,14 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Audio
         /// <param name="audioClipContent">音频源</param>
         /// <param name="fadeIn">淡入的时长</param>
         /// <param name="fadeOut">淡出的时长</param>
-        /// <param name="volumn">音量值</param>
+        /// <param name="volume">音量值</param>
         /// <returns></returns>
-        public CommandModel UpdateAudioEffects(AddClipContent audioClipContent, int fadeIn, int fadeOut, double volumn)
+        public CommandModel UpdateAudioEffects(AddClipContent audioClipContent, int fadeIn, int fadeOut, double volume)
         {
             var command = new CommandModel();
             command.Combine(ToDeleteAudioEffectCommand(audioClipContent));
 
-            var volumeProperty = new VolumeProperty { Gain = volumn.ToString() };
+            var volumeProperty = new VolumeProperty { Gain = volume.ToString() };
             UpdateAudioFade(audioClipContent, fadeIn, fadeOut, volumeProperty);
 
             command.Combine(ToAddAudioEffectCommand(audioClipContent));

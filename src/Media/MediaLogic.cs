@@ -197,13 +197,13 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Media
 
             if (material.EffectJson.TryGetValue("resource", out var resource))
             {
-                var cliplength = clipContent.Duration;
-                var mateiralLength = TimeConverter.GetFPSLength(FrameUtil.ConvertToFrame(material.Duration));
+                var clipLength = clipContent.Duration;
+                var materialLength = TimeConverter.GetFPSLength(FrameUtil.ConvertToFrame(material.Duration));
                 // When the clip is shorter than the effect resource, the resource is sped up to
                 // fit. Example: a 100-frame resource on a 50-frame clip gets speed 2.
-                if (cliplength < mateiralLength)
+                if (clipLength < materialLength)
                 {
-                    speed = Math.Round(mateiralLength / (cliplength * 1.0), 6);
+                    speed = Math.Round(materialLength / (clipLength * 1.0), 6);
                     resource = $"{ClipResourceType.timewarpType}:{speed}:{resource}";
                 }
                 filterContent.Property["resource"] = resource;
@@ -1903,8 +1903,8 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Media
 
                 lstAudioFilter.Add(contentInfoFadeIn);
             }
-            Dictionary<object, object> vlumeClipDic = new Dictionary<object, object>();
-            vlumeClipDic["gain"] = in_strGain;
+            Dictionary<object, object> volumeClipDic = new Dictionary<object, object>();
+            volumeClipDic["gain"] = in_strGain;
             // A separate volume filter is only made for a gain other than "1" or "0". The
             // comparison is on the string form, so "1.0" would still produce one.
             if (in_strGain != "1" && in_strGain != "0")
@@ -1917,7 +1917,7 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Media
                     TrackID = clipContent.TrackID,
                     Index = -1,
                     ClipID = clipContent.ID,
-                    Property = vlumeClipDic,
+                    Property = volumeClipDic,
                     RawModel = clipContent.RawModel
                 };
                 lstAudioFilter.Add(stVolumeContent);

@@ -220,12 +220,12 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Motion
             int minFPS = TimeConverter.GetMinFPS();
             // This is the earliest allowed end: the start plus the minimum frame length converted
             // to time units.
-            int minLimt = filterContent.BeginTime + TimeConverter.GetOut(minFPS);
+            int minLimit = filterContent.BeginTime + TimeConverter.GetOut(minFPS);
             //距離長度
             int right = filterContent.EndTime + change;
-            // The end never moves before minLimt, so shrinking past the minimum stops at the
+            // The end never moves before minLimit, so shrinking past the minimum stops at the
             // minimum length.
-            filterContent.EndTime = Math.Max(right, minLimt);
+            filterContent.EndTime = Math.Max(right, minLimit);
         }
         #endregion
     }

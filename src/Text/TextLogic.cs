@@ -625,23 +625,23 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text
         /// <summary>
         /// 判断字幕剪辑是否存在
         /// </summary>
-        /// <param name="clipConent"></param>
+        /// <param name="clipContent"></param>
         /// <returns></returns>
-        public bool Exists(AddClipContent clipConent)
+        public bool Exists(AddClipContent clipContent)
         {
-            return DbHelper.TextContext.Exists(clipConent);
+            return DbHelper.TextContext.Exists(clipContent);
         }
 
         /// <summary>
         /// 添加字幕剪辑
         /// </summary>
-        /// <param name="clipConent"></param>
+        /// <param name="clipContent"></param>
         /// <returns></returns>
-        private CommandModel Add(AddClipContent clipConent)
+        private CommandModel Add(AddClipContent clipContent)
         {
             CommandModel cmdModel = new CommandModel();
-            DbHelper.TextContext.Add(clipConent);
-            CommandModel createResult = ToAddTextCommand(clipConent);
+            DbHelper.TextContext.Add(clipContent);
+            CommandModel createResult = ToAddTextCommand(clipContent);
             cmdModel.Combine(createResult);
             return cmdModel;
         }
@@ -666,12 +666,12 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text
         /// <summary>
         /// 删除字幕剪辑
         /// </summary>
-        /// <param name="clipConent"></param>
+        /// <param name="clipContent"></param>
         /// <returns></returns>
-        private CommandModel Delete(AddClipContent clipConent)
+        private CommandModel Delete(AddClipContent clipContent)
         {
-            DbHelper.TextContext.Delete(clipConent);
-            return ToDeleteTextCommand(clipConent);
+            DbHelper.TextContext.Delete(clipContent);
+            return ToDeleteTextCommand(clipContent);
         }
 
         /// <summary>
@@ -784,27 +784,27 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Text
         /// <summary>
         /// 修改字幕剪辑
         /// </summary>
-        /// <param name="clipConent"></param>
+        /// <param name="clipContent"></param>
         /// <returns></returns>
-        private CommandModel Update(AddClipContent clipConent, int index, string trackId = "")
+        private CommandModel Update(AddClipContent clipContent, int index, string trackId = "")
         {
             CommandModel cmdModel = new CommandModel();
-            if (!String.IsNullOrEmpty(trackId) && trackId != clipConent.TrackID)
+            if (!String.IsNullOrEmpty(trackId) && trackId != clipContent.TrackID)
             {
                 // DeleteClip runs while TrackID still names the old track; the new id is assigned
                 // only after that, to the clip and its filters. Reordering these steps would delete
                 // from the wrong track.
-                CommandModel deleteResult = DeleteClip(clipConent);
+                CommandModel deleteResult = DeleteClip(clipContent);
                 cmdModel.Combine(deleteResult);
-                clipConent.TrackID = trackId;
-                clipConent.EffectIds.ForEach(t => t.TrackID = trackId);
-                CommandModel createResult = AddClip(clipConent);
+                clipContent.TrackID = trackId;
+                clipContent.EffectIds.ForEach(t => t.TrackID = trackId);
+                CommandModel createResult = AddClip(clipContent);
                 cmdModel.Combine(createResult);
             }
             else
             {
-                CommandModel updateResule = ToUpdateTextCommand(clipConent, index);
-                cmdModel.Combine(updateResule);
+                CommandModel updateResult = ToUpdateTextCommand(clipContent, index);
+                cmdModel.Combine(updateResult);
             }
             return cmdModel;
         }

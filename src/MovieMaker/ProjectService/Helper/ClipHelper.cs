@@ -76,11 +76,11 @@ namespace MovieMaker.ProjectService.Helper
         /// Reads fade lengths and gain back from the volume filters; defaults 0, 0 and 1. If a
         /// title repeats, the last filter of that title wins.
         /// </summary>
-        public static void GetAudioEffect(IList<AddFilterContent> filterContentList, out int fadeIn, out int fadeOut, out double volumn)
+        public static void GetAudioEffect(IList<AddFilterContent> filterContentList, out int fadeIn, out int fadeOut, out double volume)
         {
             fadeIn = 0;
             fadeOut = 0;
-            volumn = 1;
+            volume = 1;
             foreach (var filterContent in filterContentList)
             {
                 switch (filterContent.Title)
@@ -89,7 +89,7 @@ namespace MovieMaker.ProjectService.Helper
                         fadeIn = int.Parse(filterContent.Out) - int.Parse(filterContent.In) + 1;
                         break;
                     case ClipEffectType.volume:
-                        volumn = double.Parse(filterContent.Property["gain"].ToString());
+                        volume = double.Parse(filterContent.Property["gain"].ToString());
                         break;
                     case ClipEffectType.volumefadeout:
                         fadeOut = int.Parse(filterContent.Out) - int.Parse(filterContent.In) + 1;

@@ -153,11 +153,11 @@ namespace MovieMaker.ProjectService.TrackOper.Logic.Animation
             in_stClipContent.BlankLength = in_iStartTime.ToString();
             // In, Out and Index are copied back from the alter payload, so the stored clip agrees
             // with what was sent.
-            var alertClip = in_stClipContent.ToAlterClip(in_iNewIn.ToString(), in_iNewOut.ToString(), in_iIndex);
-            in_stClipContent.In = alertClip.In;
-            in_stClipContent.Out = alertClip.Out;
-            in_stClipContent.Index = alertClip.Index;
-            commandModel.Add(Models.MovieCommand.AlterClip, alertClip);
+            var alterClip = in_stClipContent.ToAlterClip(in_iNewIn.ToString(), in_iNewOut.ToString(), in_iIndex);
+            in_stClipContent.In = alterClip.In;
+            in_stClipContent.Out = alterClip.Out;
+            in_stClipContent.Index = alterClip.Index;
+            commandModel.Add(Models.MovieCommand.AlterClip, alterClip);
 
             var effectCommand = GetEffectCommand(in_stClipContent);
             commandModel.Combine(effectCommand);

@@ -63,9 +63,9 @@ namespace MovieMaker.ProjectService.TrackOper.Logic.Animation
         /// Builds a new clip from the material with default size and position properties, stores
         /// it, and returns both the clip and its commands.
         /// </summary>
-        public Tuple<AddClipContent, CommandModel> AddClipByMaterial(MaterialModel in_stMaterial, int in_iTtime, int in_iDuration, int in_iLevel)
+        public Tuple<AddClipContent, CommandModel> AddClipByMaterial(MaterialModel in_stMaterial, int in_iTime, int in_iDuration, int in_iLevel)
         {
-            return this.Add(in_stMaterial, in_iTtime, in_iDuration, in_iLevel);
+            return this.Add(in_stMaterial, in_iTime, in_iDuration, in_iLevel);
         }
 
         public Tuple<AddClipContent, CommandModel> AddClipByMaterial(AddClipContent clipContent, int startTime, int duration, int level)
@@ -151,9 +151,9 @@ namespace MovieMaker.ProjectService.TrackOper.Logic.Animation
         }
         #endregion
 
-        public bool Exists(AddClipContent in_stClipConent)
+        public bool Exists(AddClipContent in_stClipContent)
         {
-            return _DbHelper.AnimationContext.Exists(in_stClipConent);
+            return _DbHelper.AnimationContext.Exists(in_stClipContent);
         }
 
         public void Dispose()
@@ -179,9 +179,9 @@ namespace MovieMaker.ProjectService.TrackOper.Logic.Animation
             return cmd;
         }
 
-        private Tuple<AddClipContent, CommandModel> Add(MaterialModel in_stMaterial, int in_iTtime, int in_iDuration, int in_iLevel)
+        private Tuple<AddClipContent, CommandModel> Add(MaterialModel in_stMaterial, int in_iTime, int in_iDuration, int in_iLevel)
         {
-            var newContent = this.CreateContent(in_stMaterial, in_iTtime, in_iDuration, in_iLevel, new ResizeEditPropertiesModel());
+            var newContent = this.CreateContent(in_stMaterial, in_iTime, in_iDuration, in_iLevel, new ResizeEditPropertiesModel());
 
             var command = this.Add(newContent);
 
@@ -372,7 +372,7 @@ namespace MovieMaker.ProjectService.TrackOper.Logic.Animation
         {
             CommandModel commandModel = new CommandModel();
 
-            string origiTrackId = in_stClipContent.TrackID;
+            string originalTrackId = in_stClipContent.TrackID;
             var track = _DbHelper.TrackContext.GetTrackById(in_strTrack);
 
             // An unknown target track gives an empty command and leaves the clip unchanged.
@@ -398,7 +398,7 @@ namespace MovieMaker.ProjectService.TrackOper.Logic.Animation
                 in_stClipContent.EndTime = timelineDuration;
             }
 
-            if (origiTrackId != in_strTrack)
+            if (originalTrackId != in_strTrack)
             {
                 CommandModel deleteCmd = this.DeleteClip(in_stClipContent);
                 commandModel.Combine(deleteCmd);
