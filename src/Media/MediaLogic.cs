@@ -1944,9 +1944,9 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Media
             return lstAudioFilter;
         }
 
-        public bool CheckCanSetSpeed(AddClipContent in_stClipContent, double in_iSpeed, int srcMaxLength, int newMaxLength, bool in_bReverse)
+        public bool CheckCanSetSpeed(AddClipContent in_stClipContent, double in_dSpeed, int srcMaxLength, int newMaxLength, bool in_bReverse)
         {
-            var result = CalcMediaSpeedAndReverse(in_stClipContent, in_iSpeed, srcMaxLength, newMaxLength, in_bReverse);
+            var result = CalcMediaSpeedAndReverse(in_stClipContent, in_dSpeed, srcMaxLength, newMaxLength, in_bReverse);
             return result != null;
         }
 
@@ -1954,12 +1954,12 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Media
         /// 计算媒体速度对应的位置
         /// </summary>
         /// <param name="in_stClipContent"></param>
-        /// <param name="in_iSpeed"></param>
+        /// <param name="in_dSpeed"></param>
         /// <param name="srcMaxLength">原始最大时长 = srcClipIn + sourceDuration。</param>
         /// <param name="newMaxLength">新的最大时长 = 原始最大时长 * 新速 / 老速</param>
         /// <param name="in_bReverse"></param>
         /// <returns></returns>
-        public Tuple<int, int, int, int, string, string> CalcMediaSpeedAndReverse(AddClipContent in_stClipContent, double in_iSpeed, int srcMaxLength, int newMaxLength, bool in_bReverse)
+        public Tuple<int, int, int, int, string, string> CalcMediaSpeedAndReverse(AddClipContent in_stClipContent, double in_dSpeed, int srcMaxLength, int newMaxLength, bool in_bReverse)
         {
             int iClipIn = 0;      // 设定的 inframe
             int iClipOut = 0;     // 设定的 outframe
@@ -1999,11 +1999,11 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Media
 
             // When the speed is unchanged, the new In/Out keep the mirrored values from the
             // reverse branch. Without reverse they stay 0.
-            if (baseSpeed != in_iSpeed)
+            if (baseSpeed != in_dSpeed)
             {
                 // 先决定左边还是右边，向右
-                var length = (int)(sourceLength / in_iSpeed);
-                var leftLength = (int)(sourceStart / in_iSpeed);
+                var length = (int)(sourceLength / in_dSpeed);
+                var leftLength = (int)(sourceStart / in_dSpeed);
                 var newTotalLength = length + leftLength;
 
                 // iClipIn and iClipOut are always 0 here, so this check only compares the scaled
@@ -2037,12 +2037,12 @@ namespace MovieMaker.ProjectService.ProfessionalTrack.Logic.Media
             // The speed prefix is always written, and the minus sign is added for reverse. Only
             // forward playback at normal speed drops the prefix and falls back to the plain file
             // service, so a reversed clip at speed 1 still uses the timewarp service.
-            strResource = $"{in_iSpeed}:{in_stClipContent.RawModel.PreviewPath}";
+            strResource = $"{in_dSpeed}:{in_stClipContent.RawModel.PreviewPath}";
             if (isResponseReverse)
             {
                 strResource = "-" + strResource;
             }
-            else if (in_iSpeed == ClipConstant.Speed1)
+            else if (in_dSpeed == ClipConstant.Speed1)
             {
                 strResource = in_stClipContent.RawModel.PreviewPath;
                 strMltService = ClipResourceType.avformatType;
